@@ -1,0 +1,65 @@
+using System.Collections.Generic;
+using GeneralSystems;
+using UnityEngine;
+
+namespace RoomCreation.Floor
+{
+    public class DefaultFloor : BaseFloor
+    {
+        protected override void Awake()
+        {
+            base.Awake();
+            
+            currentMaterials.Add("1");
+        }
+        
+        public override void HoverFloor(List<string> materialIDs)
+        {
+            if (materialIDs.Count != currentMaterials.Count)
+            {
+                return;
+            }
+            
+            BufferWallMaterials = rend.materials;
+
+            CurrentWallMaterials[1] = Storage.GetFloorMaterial(materialIDs[0]);
+
+            rend.materials = CurrentWallMaterials;
+        }
+
+        public override void RemoveFloorHover()
+        {
+            rend.materials = BufferWallMaterials;
+        }
+        
+        public override void PainFloor(List<string> materialIDs, List<Color> colors)
+        {
+            if (materialIDs.Count != currentMaterials.Count)
+            {
+                return;
+            }
+            
+            Material newMaterial = new Material(Storage.GetFloorMaterial(materialIDs[0]));
+                
+            newMaterial.color = colors[0];
+                
+            CurrentWallMaterials[1] = newMaterial;
+            
+            rend.materials = CurrentWallMaterials;
+            BufferWallMaterials = rend.materials;
+            
+            currentMaterials.Clear();
+            currentMaterials.AddRange(materialIDs);
+        }
+
+        public override List<Color> GetFloorMaterialColors()
+        {
+            List<Color> colors = new List<Color>();
+            
+            colors.Add(rend.materials[1].color);
+
+            return colors;
+        }
+    }
+
+}

@@ -1,0 +1,10 @@
+using Localization;
+
+namespace Saving.SaveFiles
+{
+    [System.Serializable]
+    public class LanguageSave
+    {
+        public Language language;
+    }
+}

@@ -1,0 +1,10 @@
+using GeneralSystems.Commands;
+using UnityEngine;
+
+namespace Saving.SaveFiles
+{
+    public class PlaneSave
+    {
+        public ColorSavable planeColor;
+    }
+}

@@ -1,0 +1,74 @@
+using System.Collections.Generic;
+using System.Linq;
+using RoomCreation;
+using RoomCreation.Floor;
+using UnityEngine;
+
+namespace GeneralSystems.Commands
+{
+    public class FloorPaintingCommand : ICommand
+    {
+        private readonly Dictionary<Vector3, WallMaterial> _oldFloorMaterials = new();
+        private readonly Dictionary<Vector3, WallMaterial> _newFloorMaterials = new();
+
+        public FloorPaintingCommand(List<GameObject> effectedFloorTiles, string currentMaterialID)
+        {
+            for (int i = 0; i < effectedFloorTiles.Count; i++)
+            {
+                GameObject wall = effectedFloorTiles[i];
+                BaseFloor floor = wall.GetComponent<BaseFloor>();
+                _oldFloorMaterials.Add(wall.transform.position,
+                    new WallMaterial(floor.GetFloorMaterialIds(), floor.GetFloorMaterialColors()));
+            }
+
+            for (int i = 0; i < effectedFloorTiles.Count; i++)
+            {
+                GameObject wall = effectedFloorTiles[i];
+                BaseFloor floor = wall.GetComponent<BaseFloor>();
+                List<string> materialIDs = new List<string>();
+                materialIDs.AddRange(floor.GetFloorMaterialIds());
+                List<Color> materialColors = new List<Color>();
+                materialColors.AddRange(floor.GetFloorMaterialColors());
+                Color color = Storage.GetFloorMaterial(currentMaterialID).color;
+                materialIDs[0] = currentMaterialID;
+                materialColors[0] = color;
+                _newFloorMaterials.Add(wall.transform.position, new WallMaterial(materialIDs, materialColors));
+            }
+        }
+
+        public void Execute()
+        {
+            ChangeFloorMaterials(_newFloorMaterials);
+        }
+
+        public void Undo()
+        {
+            ChangeFloorMaterials(_oldFloorMaterials);
+        }
+
+        private void ChangeFloorMaterials(Dictionary<Vector3, WallMaterial> collection)
+        {
+            foreach (KeyValuePair<Vector3, WallMaterial> element in collection)
+            {
+                BaseFloor floor = RoomCreationManager.instance.GetFloor(element.Key);
+                if (floor == null)
+                {
+                    GameObject res = RoomCreationManager.instance.FloorTiles.FirstOrDefault(x
+                        => Vector3.Distance(element.Key, x.transform.position) < 0.25f);
+                    if (res != null)
+                    {
+                        floor = res.GetComponent<BaseFloor>();
+                    }
+
+                    if (floor == null) continue;
+                }
+
+                floor.PainFloor(element.Value.MaterialIDs, element.Value.MaterialColors);
+            }
+        }
+
+        public void DestroyCommand()
+        {
+        }
+    }
+}

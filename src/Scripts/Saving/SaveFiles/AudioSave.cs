@@ -1,0 +1,11 @@
+using System;
+
+namespace Saving.SaveFiles
+{
+    [Serializable]
+    public class AudioSave
+    {
+        public float musicVolume;
+        public float soundEffectsVolume;
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine.SceneManagement;
+
+namespace Saving.SaveFiles
+{
+    public class CurrentSaveSlotSave
+    {
+        public int CurrenSaveSlot;
+    }
+}

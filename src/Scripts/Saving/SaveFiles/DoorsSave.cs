@@ -1,0 +1,12 @@
+using System;
+using RoomCustomization;
+using UnityEngine;
+
+namespace Saving.SaveFiles
+{
+    [Serializable]
+    public class DoorsSave
+    {
+        public int doorsID;
+    }
+}

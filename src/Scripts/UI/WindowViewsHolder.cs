@@ -1,0 +1,39 @@
+using GeneralSystems;
+using UnityEngine;
+
+namespace UI
+{
+    public class WindowViewsHolder : MonoBehaviour
+    {
+        private const int LAST_DOOR_ID = 4;
+        [SerializeField] private GameObject windowsViewsView;
+        [SerializeField] private GameObject menuItemWindowView;
+
+        private void Start()
+        {
+            InitializeView();
+        }
+
+        private void InitializeView()
+        {
+            var height = Mathf.CeilToInt((LAST_DOOR_ID + 1) / 3f) * 140f;
+            windowsViewsView.GetComponent<RectTransform>().sizeDelta = new Vector2(450, height);
+
+            var itemsInRow = 0;
+            var rowCount = 0;
+
+            for (var i = 0; i <= LAST_DOOR_ID; i++)
+            {
+                var item = ObjectPlacer.Instance.GetObject(menuItemWindowView, Vector3.zero, Vector3.zero,
+                        windowsViewsView.transform)
+                    .GetComponent<MenuItemWindowView>();
+                item.Initialize(i, new Vector2(-140f + 140f * itemsInRow, -rowCount * 140f));
+                itemsInRow++;
+
+                if (itemsInRow != 3) continue;
+                itemsInRow = 0;
+                rowCount++;
+            }
+        }
+    }
+}

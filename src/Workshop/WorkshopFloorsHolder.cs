@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+using GeneralSystems;
+using RoomCustomization;
+using UnityEngine;
+
+namespace Steam.Workshop
+{
+    public class WorkshopFloorsHolder : MonoBehaviour
+    {
+        public static WorkshopFloorsHolder instance;
+        private List<FloorMaterialsData> _items = new List<FloorMaterialsData>();
+        [SerializeField] private GameObject floorView;
+        [SerializeField] private GameObject menuItemFloor;
+        private int _itemsInRow;
+        private int _rowCount;
+
+        private void Awake() => instance = this;
+
+        public void AddMaterial(FloorMaterialsData data)
+        {
+            _items.Add(data);
+            var count = Mathf.CeilToInt(_items.Count / 3f) * 140f;
+            floorView.GetComponent<RectTransform>().sizeDelta = new Vector2(450, count);
+            CreateItem(data);
+        }
+
+        private void CreateItem(FloorMaterialsData data)
+        {
+        }
+    }
+}

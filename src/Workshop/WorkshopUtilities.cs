@@ -1,0 +1,24 @@
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+
+namespace Steam.Workshop
+{
+    public class WorkshopUtilities : MonoBehaviour
+    {
+        public static Texture2D GetImageFromFolder(string path)
+        {
+            var dinfo = new DirectoryInfo(path);
+            var files = new List<FileInfo>();
+            files.AddRange(dinfo.GetFiles("*.png"));
+            files.AddRange(dinfo.GetFiles("*.jpg"));
+            files.AddRange(dinfo.GetFiles("*.jpeg"));
+            var textureName = files[0].Name;
+            var fileData = File.ReadAllBytes(path + "/" + textureName);
+            var tex = new Texture2D(1, 1);
+            tex.LoadImage(fileData);
+            
+            return tex;
+        }
+    }
+}

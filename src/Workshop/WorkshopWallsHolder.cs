@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+using GeneralSystems;
+using RoomCustomization;
+using UnityEngine;
+
+namespace Steam.Workshop
+{
+    public class WorkshopWallsHolder : MonoBehaviour
+    {
+        public static WorkshopWallsHolder instance;
+        private List<WallMaterialsData> _items = new List<WallMaterialsData>();
+        [SerializeField] private GameObject wallView;
+        [SerializeField] private GameObject menuItemWall;
+        private int _itemsInRow;
+        private int _rowCount;
+
+        private void Awake() => instance = this;
+
+        public void AddMaterial(WallMaterialsData data)
+        {
+            _items.Add(data);
+            var count = Mathf.CeilToInt(_items.Count / 3f) * 140f;
+            wallView.GetComponent<RectTransform>().sizeDelta = new Vector2(450, count);
+            CreateItem(data);
+        }
+
+        private void CreateItem(WallMaterialsData data)
+        {
+        }
+    }
+}
