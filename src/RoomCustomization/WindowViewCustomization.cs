@@ -4,7 +4,6 @@ using GeneralSystems;
 using GeneralSystems.Commands;
 using Placing;
 using RoomCreation;
-using RoomCreation.Windows;
 using Saving;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using ColorSelection;
 using UI;
-using UI.MeasurementUnits;
 using UI.ThemeSwitch;
 using UnityEngine;
 using UnityEngine.Rendering;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using GeneralSystems.Commands;
 using RoomCreation;
-using RoomCreation.Windows;
 using UnityEngine;
 
 namespace Saving.SaveFiles

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using GeneralSystems;
 using RoomCustomization;
+using UI;
 using UnityEngine;
 
 namespace Steam.Workshop
@@ -26,6 +27,15 @@ namespace Steam.Workshop
 
         private void CreateItem(FloorMaterialsData data)
         {
+            var item = ObjectPlacer.Instance.GetObject(menuItemFloor, Vector3.zero, Vector3.zero, floorView.transform);
+            item.GetComponent<MenuItemFloor>().Initialize(data.materialID);
+            item.GetComponent<RectTransform>().anchoredPosition = new Vector2(-140f + 140f * _itemsInRow, -_rowCount * 140f);
+            _itemsInRow++;
+
+            if (_itemsInRow != 3) return;
+
+            _itemsInRow = 0;
+            _rowCount++;
         }
     }
 }

@@ -1,3 +1,4 @@
+using RoomCreation;
 using RoomCreation.Walls;
 using Weather;
 using UnityEngine;

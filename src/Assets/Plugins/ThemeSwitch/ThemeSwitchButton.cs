@@ -12,7 +12,8 @@ namespace UI.ThemeSwitch
         public enum Theme
         {
             DefaultMode = 0,
-            DarkMode = 1
+            DarkMode = 1,
+            LightMode = DefaultMode
         }
 
         public static event Action<Theme> OnThemeSwitched;

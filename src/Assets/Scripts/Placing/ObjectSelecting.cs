@@ -3,7 +3,6 @@ using Furniture;
 using GeneralSystems;
 using GeneralSystems.Commands;
 using GeneralSystems.Switchable;
-using RoomCreation.Wall;
 using RoomCustomization;
 using Scaling;
 using UI.MenuSelecting;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using CameraSystems;
 using DG.Tweening;
-using Extensions;
 using GeneralSystems;
 using RoomCreation.Walls;
 using UnityEngine;

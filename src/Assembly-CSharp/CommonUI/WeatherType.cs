@@ -1,0 +1,10 @@
+namespace Weather
+{
+    public enum WeatherType
+    {
+        Sunny,
+        Rain,
+        Snow,
+        Custom
+    }
+}

@@ -1,0 +1,17 @@
+namespace Audio
+{
+    public enum AudioClipType
+    {
+        Click,
+        Hover,
+        Placing,
+        Removing,
+        PaintingWalls,
+        BlueprintError,
+        BlueprintOpening,
+        Screenshot,
+        CarEngineStart,
+        DogBark,
+        CatMeow
+    }
+}

@@ -1,0 +1,11 @@
+namespace BluePrint
+{
+    public enum BlueprintMessage
+    {
+        ShapeIsNotClosed,
+        AreaIsTooBig,
+        PolygonIsTooHard,
+        NotClosedShape = ShapeIsNotClosed,
+        TooSmallRoom = AreaIsTooBig
+    }
+}

@@ -1,0 +1,11 @@
+namespace Localization
+{
+    public enum MainMenuFields
+    {
+        Play,
+        Load,
+        Settings,
+        Workshop,
+        Exit
+    }
+}

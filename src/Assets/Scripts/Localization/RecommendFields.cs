@@ -1,0 +1,7 @@
+namespace Localization
+{
+    public enum RecommendFields
+    {
+        WeRecommend
+    }
+}

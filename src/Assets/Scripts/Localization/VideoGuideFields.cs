@@ -1,0 +1,10 @@
+namespace Localization
+{
+    public enum VideoGuideFields
+    {
+        Guide,
+        Upload,
+        NewUpdateSoon,
+        Demo
+    }
+}

@@ -1,0 +1,7 @@
+namespace ObjectsCustomization
+{
+    public interface ICustomizable
+    {
+        void Customize();
+    }
+}

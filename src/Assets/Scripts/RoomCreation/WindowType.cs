@@ -1,0 +1,10 @@
+namespace RoomCreation
+{
+    public enum WindowType
+    {
+        OneWay,
+        Door,
+        LongDoor,
+        DoubleDoor
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace UI.MainMenu.Settings
+{
+    [Serializable]
+    public class FPSLimitOption
+    {
+        public string displayText;
+        public int fpsLimit;
+    }
+}

@@ -1,0 +1,10 @@
+namespace Localization
+{
+    public enum WorkshopMessagesFields
+    {
+        WorkshopTitle,
+        UploadImage,
+        Less1Mb,
+        ItemExists
+    }
+}

@@ -1,0 +1,9 @@
+namespace RoomCreation
+{
+    public enum WallType
+    {
+        Normal,
+        Inner,
+        Outer = Normal
+    }
+}

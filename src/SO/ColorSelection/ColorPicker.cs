@@ -1,0 +1,96 @@
+using System;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ColorPicker : MonoBehaviour
+{
+    [SerializeField] private TMP_InputField hexInput;
+    [SerializeField] private Slider redSlider;
+    [SerializeField] private Slider greenSlider;
+    [SerializeField] private Slider blueSlider;
+    [SerializeField] private Slider alphaSlider;
+
+    private static ColorPicker _instance;
+
+    private Color _color;
+    private bool _useAlpha;
+    private bool _updatingFields;
+    private Action<Color> _onColorChanged;
+
+    private void Awake()
+    {
+        _instance = this;
+
+        hexInput.onEndEdit.AddListener(SetColorFromHex);
+        redSlider.onValueChanged.AddListener(SetColorFromSliders);
+        greenSlider.onValueChanged.AddListener(SetColorFromSliders);
+        blueSlider.onValueChanged.AddListener(SetColorFromSliders);
+        alphaSlider.onValueChanged.AddListener(SetColorFromSliders);
+    }
+
+    public static void Create(Color original, Action<Color> onColorChanged, bool useAlpha)
+    {
+        if (_instance == null)
+        {
+            _instance = FindObjectOfType<ColorPicker>(true);
+        }
+
+        if (_instance == null) return;
+
+        //Showing a colour other than the one on the panel (a recent colour) is a colour change
+        var colorChanged = _instance._onColorChanged != null && _instance._color != original;
+
+        _instance._onColorChanged = onColorChanged;
+        _instance._useAlpha = useAlpha;
+        _instance.alphaSlider.gameObject.SetActive(useAlpha);
+        _instance.SetColor(original, colorChanged);
+    }
+
+    private void SetColorFromHex(string hex)
+    {
+        if (_updatingFields) return;
+
+        if (!ColorUtility.TryParseHtmlString("#" + hex.Trim().TrimStart('#'), out var color))
+        {
+            UpdateFields();
+            return;
+        }
+
+        if (!_useAlpha) color.a = _color.a;
+
+        SetColor(color, true);
+    }
+
+    private void SetColorFromSliders(float value)
+    {
+        if (_updatingFields) return;
+
+        var alpha = _useAlpha ? alphaSlider.value : _color.a;
+        SetColor(new Color(redSlider.value, greenSlider.value, blueSlider.value, alpha), true);
+    }
+
+    private void SetColor(Color color, bool invokeChange)
+    {
+        _color = color;
+        UpdateFields();
+
+        if (invokeChange)
+        {
+            _onColorChanged?.Invoke(_color);
+        }
+    }
+
+    private void UpdateFields()
+    {
+        _updatingFields = true;
+
+        redSlider.value = _color.r;
+        greenSlider.value = _color.g;
+        blueSlider.value = _color.b;
+        alphaSlider.value = _color.a;
+        hexInput.text = _useAlpha ? ColorUtility.ToHtmlStringRGBA(_color) : ColorUtility.ToHtmlStringRGB(_color);
+
+        _updatingFields = false;
+    }
+}

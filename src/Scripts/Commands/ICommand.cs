@@ -1,0 +1,9 @@
+namespace GeneralSystems.Commands
+{
+    public interface ICommand
+    {
+        void Execute();
+        void Undo();
+        void DestroyCommand();
+    }
+}

@@ -1,0 +1,11 @@
+namespace Localization
+{
+    public enum BlueprintConfirmationFields
+    {
+        Yes,
+        No,
+        Sure,
+        DeleteAll,
+        DeleteFurniture
+    }
+}

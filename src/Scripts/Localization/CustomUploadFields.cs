@@ -1,0 +1,13 @@
+namespace Localization
+{
+    public enum CustomUploadFields
+    {
+        Model,
+        Wallpaper,
+        Floor,
+        ImageUpload,
+        TilingWall,
+        TilingFloor,
+        Confirm
+    }
+}

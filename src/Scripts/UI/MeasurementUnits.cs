@@ -1,0 +1,10 @@
+namespace UI
+{
+    public enum MeasurementUnits
+    {
+        Centimeters,
+        Meters,
+        Inches,
+        Feet
+    }
+}

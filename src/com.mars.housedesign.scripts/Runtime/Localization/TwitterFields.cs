@@ -1,0 +1,9 @@
+namespace Localization
+{
+    public enum TwitterFields
+    {
+        SignCode,
+        Next,
+        EnterText
+    }
+}

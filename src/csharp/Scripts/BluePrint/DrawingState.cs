@@ -1,0 +1,9 @@
+namespace BluePrint
+{
+    public enum DrawingState
+    {
+        Idle,
+        DrawingWall,
+        Erasing
+    }
+}
