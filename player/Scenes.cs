@@ -15,7 +15,7 @@ using static Player.Builder;
 
 namespace Player
 {
-    public static class Scenes
+    public static partial class Scenes
     {
         public const float PointsDistance = 168f;
 
@@ -165,7 +165,29 @@ namespace Player
             Set(Of<Steam.Workshop.WorkshopWallsHolder>(canvas), "menuItemWall", Tile<UI.MenuItemWall>());
             Set(Of<Steam.Workshop.WorkshopFloorsHolder>(canvas), "menuItemFloor", Tile<UI.MenuItemFloor>());
             Set(Of<ColorSelection.RecentButtonsUI>(canvas), "recentButtonPrefab", Tile<ColorSelection.RecentColorButton>());
+            ConfigureMenuAndSaves(systems, room, canvas);
+            ConfigureBlueprintAndRoom(systems, room, canvas);
+            ConfigureCameraAndRotation(systems, room, canvas);
+            ConfigurePlacing(systems, room, canvas);
+            ConfigureSelecting(systems, room, canvas);
+            ConfigurePainting(systems, room, canvas);
+            ConfigureCustomImagesAndViews(systems, room, canvas);
+            ConfigureWeatherScreenshotsSwitchables(systems, room, canvas);
+            ConfigureSettingsAndUi(systems, room, canvas);
+            ConfigureWorkshop(systems, room, canvas);
         }
+
+        // Each part of the game sets up its own objects in its own file (Scenes.<Part>.cs), before wiring.
+        static partial void ConfigureMenuAndSaves(GameObject systems, GameObject room, GameObject canvas);
+        static partial void ConfigureBlueprintAndRoom(GameObject systems, GameObject room, GameObject canvas);
+        static partial void ConfigureCameraAndRotation(GameObject systems, GameObject room, GameObject canvas);
+        static partial void ConfigurePlacing(GameObject systems, GameObject room, GameObject canvas);
+        static partial void ConfigureSelecting(GameObject systems, GameObject room, GameObject canvas);
+        static partial void ConfigurePainting(GameObject systems, GameObject room, GameObject canvas);
+        static partial void ConfigureCustomImagesAndViews(GameObject systems, GameObject room, GameObject canvas);
+        static partial void ConfigureWeatherScreenshotsSwitchables(GameObject systems, GameObject room, GameObject canvas);
+        static partial void ConfigureSettingsAndUi(GameObject systems, GameObject room, GameObject canvas);
+        static partial void ConfigureWorkshop(GameObject systems, GameObject room, GameObject canvas);
 
         private static UI.MainMenu.Settings.AutoSaveOption Option(string text, float minutes) =>
             new UI.MainMenu.Settings.AutoSaveOption { displayText = text, time = minutes };
