@@ -67,6 +67,7 @@ namespace Player
                     Input.Release(KeyCode.Mouse0 + Button(parts)); Frames(1);
                     break;
                 case "scroll": Input.Scroll(F(parts[1])); Frames(1); break;
+                case "ui" when parts[1] == "drag": Drag(parts.Skip(2).ToArray()); break;
                 case "ui": Ui(parts[1], line.Substring(line.IndexOf(parts[1], 3, StringComparison.Ordinal) + parts[1].Length).Trim()); break;
                 case "type": Type(parts[1], line.Substring(line.IndexOf(parts[1], StringComparison.Ordinal) + parts[1].Length).Trim()); break;
                 case "slider": Find(parts[1]).GetComponent<Slider>().value = F(parts[2]); Frames(1); break;
@@ -128,7 +129,7 @@ namespace Player
 
         private static void Ui(string verb, string path)
         {
-            var g = Find(path);
+            var g = verb == "exit" ? null : Find(path);
             bool ok;
             switch (verb)
             {
@@ -139,6 +140,24 @@ namespace Player
                 default: throw new ArgumentException("ui click|rightclick|hover|exit PATH");
             }
             if (!ok) Console.WriteLine("not reachable: " + path);
+            Frames(1);
+        }
+
+        // The pointer onto the first object, button B (default 0) pressed there and held onto each of the others, a frame each.
+        private static void Drag(string[] args)
+        {
+            var given = args[0].Length == 1 && char.IsDigit(args[0][0]);
+            var b = given ? args[0][0] - '0' : 0;
+            var paths = args.Skip(given ? 1 : 0).ToList();
+            PointerInput.Enter(Find(paths[0]));
+            Input.Press(KeyCode.Mouse0 + b);
+            for (var i = 0; i < paths.Count; i++)
+            {
+                var ok = i == 0 ? PointerInput.Down(Find(paths[i]), (PointerEventData.InputButton)b) : PointerInput.Enter(Find(paths[i]));
+                if (!ok) Console.WriteLine("not reachable: " + paths[i]);
+                Frames(1);
+            }
+            Input.Release(KeyCode.Mouse0 + b);
             Frames(1);
         }
 
@@ -156,33 +175,44 @@ namespace Player
             var sb = new StringBuilder();
             sb.Append($"{StandInEngine.PathOf(t)}: active={g.activeSelf}/{g.activeInHierarchy} layer={g.layer}");
             sb.Append($" pos={t.position} rot={t.eulerAngles} scale={t.localScale}");
-            if (t is RectTransform rt) sb.Append($" anchored={rt.anchoredPosition}");
+            if (t is RectTransform rt) sb.Append($" anchored={rt.anchoredPosition} size={rt.sizeDelta}");
             foreach (var c in g.GetComponents<Component>())
             {
                 if (c is Transform) continue;
                 sb.Append($"\n  {c.GetType().Name}");
-                if (c is Behaviour b && !b.enabled) sb.Append(" (disabled)");
+                if (c is Behaviour b && !b.enabled || c is Renderer { enabled: false } || c is Collider { enabled: false }) sb.Append(" (disabled)");
                 switch (c)
                 {
                     case TMP_InputField f: sb.Append($" text=\"{f.text}\" interactable={f.interactable}"); break;
                     case TMP_Dropdown d: sb.Append($" value={d.value} options={d.options.Count}"); break;
                     case TMP_Text x: sb.Append($" text=\"{x.text}\" color={x.color}"); break;
-                    case Image i: sb.Append($" color={i.color} sprite={i.sprite?.name} fill={i.fillAmount:F2}"); break;
+                    case Image i: sb.Append($" color={i.color} sprite={i.sprite?.name} fill={i.fillAmount:F2}{(i.material ? " material=" + i.material.name + Textures(i.material) : "")}"); break;
                     case Graphic gr: sb.Append($" color={gr.color}"); break;
                     case Slider s: sb.Append($" value={s.value} [{s.minValue}..{s.maxValue}]"); break;
                     case Toggle tg: sb.Append($" isOn={tg.isOn} interactable={tg.interactable}"); break;
                     case Selectable se: sb.Append($" interactable={se.interactable}"); break;
                     case CanvasGroup cg: sb.Append($" alpha={cg.alpha:F2} blocksRaycasts={cg.blocksRaycasts}"); break;
                     case Renderer r:
-                        sb.Append($" materials=[{string.Join(", ", r.sharedMaterials.Select(m => m == null ? "none" : $"{m.name} {m.color}"))}]");
+                        sb.Append($" materials=[{string.Join(", ", r.sharedMaterials.Select(m => m == null ? "none" : $"{m.name} {m.color}{Textures(m)}{Window(m)}"))}]");
                         break;
                     case Light l: sb.Append($" intensity={l.intensity:F2} color={l.color} temperature={l.colorTemperature}"); break;
+                    case UnityEngine.Rendering.Volume v: sb.Append($" profile={v.sharedProfile?.name}"); break;
+                    case ParticleSystem p: sb.Append($" startColor={p.main.startColor.color}"); break;
                     case Camera cam: sb.Append($" ortho={cam.orthographic} size={cam.orthographicSize:F2} fov={cam.fieldOfView:F1}"); break;
+                    case Cinemachine.CinemachineVirtualCamera v: sb.Append($" size={v.m_Lens.OrthographicSize:F2} fov={v.m_Lens.FieldOfView:F2}"); break;
+                    case Cinemachine.CinemachineTransposer tr: sb.Append($" offset={tr.m_FollowOffset}"); break;
                     case Collider col: sb.Append($" bounds={col.bounds}"); break;
                 }
             }
             return sb.ToString();
         }
+
+        private static string Textures(Material m) => string.Concat(new[] { "_BaseMap", "_RoomTex" }
+            .Select(p => m.GetTexture(p) is Texture t ? $" {p}={t.name} {t.width}x{t.height}" : ""));
+
+        // The first window a wall's shader cuts out (WallWindowShaderController), when there is one.
+        private static string Window(Material m) =>
+            m.GetVector("_WindowBound0") is var b && b.x + b.y + b.z > 0 ? $" window0={m.GetVector("_WindowPosition0")} bound={b}" : "";
 
         private static void Room()
         {
@@ -190,6 +220,9 @@ namespace Player
             Console.WriteLine($"room walls={room.Walls.Count} outer={room.OuterWalls.Count} inner={room.InnerWalls.Count} " +
                               $"floor={room.FloorTiles.Count} ceiling={room.CeilingTiles.Count} columns={room.ColumnPos.Count} " +
                               $"min={room.roomMinPoint} max={room.roomMaxPoint}");
+            var walls = room.Walls;
+            Console.WriteLine("hidden walls:" + string.Concat(room.WallsPos.Where((p, i) => !walls[i].GetComponent<RoomCreation.Walls.BaseWall>().IsActive)
+                .Select(p => $" ({p.x:F2}, {p.z:F2})")));
         }
 
         private static void Tree(Transform t, int depth)

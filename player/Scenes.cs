@@ -76,8 +76,8 @@ namespace Player
             var blueprint = Node(canvas, "LineDrawer");
             var grid = Node(blueprint, "Grid");
             var points = new Dictionary<(int, int), BlueprintPoint>();
-            for (var i = 0; i <= 14; i++)
-                for (var j = 0; j <= 8; j++)
+            for (var i = 0; i < 14; i++)
+                for (var j = 0; j < 8; j++)
                 {
                     var p = Add<BlueprintPoint>(grid, $"Point_{i}_{j}");
                     ((RectTransform)p.transform).anchoredPosition = GridPoint(i, j);
@@ -90,7 +90,8 @@ namespace Player
             Activate(systems, room, cameras, canvas);
         }
 
-        public static Vector2 GridPoint(int i, int j) => new Vector2(-1180.5f + i * PointsDistance, 672f - j * PointsDistance);
+        // 14x8 points: LineDrawer's outside search walks the squares between them, centred from (-1180.5, 672).
+        public static Vector2 GridPoint(int i, int j) => new Vector2(-1096.5f + i * PointsDistance, 588f - j * PointsDistance);
 
         /// The grid points around a w x h rectangle from (i, j), in drawing order, back to the first.
         public static List<(int, int)> RoomLoop(int i, int j, int w, int h)

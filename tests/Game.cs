@@ -16,10 +16,11 @@ namespace Tests
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
                 RedirectStandardError = true,
-                WorkingDirectory = AppContext.BaseDirectory,
+                WorkingDirectory = Directory.CreateDirectory(DataFolder).FullName,
             };
             start.Environment["MDS_PERSISTENT_PATH"] = Path.Combine(DataFolder, "persistent");
             start.Environment["MDS_DATA_PATH"] = Path.Combine(DataFolder, "data");
+            start.Environment["HOME"] = DataFolder;
             using var process = Process.Start(start);
             process.StandardInput.Write(string.Join("\n", commands) + "\n");
             process.StandardInput.Close();

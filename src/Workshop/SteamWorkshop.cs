@@ -53,7 +53,7 @@ public class SteamWorkshop : MonoBehaviour
         if (ioFailure || result.m_eResult != EResult.k_EResultOK)
         {
             Debug.LogError("Workshop item was not created: " + result.m_eResult);
-            MaterialsUploadUI.instance.UnlockButton();
+            UnlockUploadButtons();
             return;
         }
 
@@ -83,7 +83,13 @@ public class SteamWorkshop : MonoBehaviour
             SteamFriends.ActivateGameOverlayToWebPage(ITEM_PAGE_URL + result.m_nPublishedFileId);
         }
 
-        MaterialsUploadUI.instance.UnlockButton();
+        UnlockUploadButtons();
+    }
+
+    //Each upload panel (wallpaper, floor) is a MaterialsUploadUI; the static instance is only the last one awoken
+    private static void UnlockUploadButtons()
+    {
+        foreach (var panel in FindObjectsOfType<MaterialsUploadUI>(true)) panel.UnlockButton();
     }
     #endregion
 

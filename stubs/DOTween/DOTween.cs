@@ -129,6 +129,7 @@ namespace DG.Tweening
         // Turns from a towards b the shortest way, k of the whole turn (k beyond 0..1 overshoots).
         internal static Quaternion Turn(Quaternion a, Quaternion b, float k)
         {
+            if (k == 1) return b;
             var r = b * Quaternion.Inverse(a);
             if (r.w < 0) r = new Quaternion(-r.x, -r.y, -r.z, -r.w);
             var sin = MathF.Sqrt(Math.Max(0, 1 - r.w * r.w));

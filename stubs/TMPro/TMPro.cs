@@ -90,8 +90,25 @@ namespace TMPro
             if (captionText != null) captionText.text = options.Count > 0 ? options[Mathf.Clamp(_value, 0, options.Count - 1)].text : "";
         }
 
-        public void Show() { if (isActiveAndEnabled && IsInteractable()) IsExpanded = true; }
-        public void Hide() => IsExpanded = false;
+        // The list opened from the template, as TMP builds it on Show.
+        public RectTransform template { get; set; }
+        private GameObject _list;
+
+        public void Show()
+        {
+            if (!isActiveAndEnabled || !IsInteractable()) return;
+            IsExpanded = true;
+            if (template == null || _list != null) return;
+            _list = Instantiate(template.gameObject, transform);
+            _list.name = "Dropdown List";
+            _list.SetActive(true);
+        }
+
+        public void Hide()
+        {
+            IsExpanded = false;
+            if (_list != null) Destroy(_list);
+        }
         public virtual void OnPointerClick(PointerEventData eventData) { if (eventData.button == PointerEventData.InputButton.Left) Show(); }
     }
 }

@@ -131,12 +131,19 @@ namespace UnityEngine
 
     public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
 
+    // Like the Unity player, keeps the chosen resolution and full-screen mode in PlayerPrefs for the next start.
     public static class Screen
     {
-        public static int width { get; private set; } = 1920;
-        public static int height { get; private set; } = 1080;
-        public static bool fullScreen { get; set; } = true;
-        public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.FullScreenWindow;
+        private const string Width = "Screenmanager Resolution Width", Height = "Screenmanager Resolution Height", Mode = "Screenmanager Fullscreen mode";
+        public static int width { get; private set; } = PlayerPrefs.GetInt(Width, 1920);
+        public static int height { get; private set; } = PlayerPrefs.GetInt(Height, 1080);
+        public static bool fullScreen { get => fullScreenMode != FullScreenMode.Windowed; set => fullScreenMode = value ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed; }
+
+        public static FullScreenMode fullScreenMode
+        {
+            get => (FullScreenMode)PlayerPrefs.GetInt(Mode, (int)FullScreenMode.FullScreenWindow);
+            set => PlayerPrefs.SetInt(Mode, (int)value);
+        }
         public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
 
         public static Resolution[] resolutions => new[]
@@ -148,6 +155,8 @@ namespace UnityEngine
 
         public static void SetResolution(int w, int h, FullScreenMode mode)
         {
+            PlayerPrefs.SetInt(Width, width = w);
+            PlayerPrefs.SetInt(Height, height = h);
             fullScreenMode = mode;
             Debug.Log($"Screen.SetResolution {w}x{h} {mode}");
         }
@@ -220,8 +229,8 @@ namespace UnityEngine
     {
         private static readonly string[] Names =
         {
-            "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "Floor", "Furniture", "WallSurface",
-            "AditionalSurface", "Ceiling", "Ground", "Selected", "Blueprint", "Column", "Window", "Door", "Decal", "Pet",
+            "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "Furniture", "Floor", "WallSurface",
+            "Ceiling", "AditionalSurface", "Ground", "Selected", "Blueprint", "Column", "Window", "Door", "Decal", "Pet",
             "Walls", "", "MirrorOnly", "Hidden", "", "", "", "", "", "", "", "", ""
         };
 

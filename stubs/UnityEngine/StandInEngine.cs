@@ -57,10 +57,20 @@ namespace UnityEngine
             var first = path.Split('/')[0];
             foreach (var root in RootObjects.Where(r => r.name == first))
             {
-                var rest = path.Length > first.Length ? path.Substring(first.Length + 1) : "";
-                var t = rest.Length == 0 ? root.transform : root.transform.Find(rest);
+                var t = root.transform;
+                foreach (var part in path.Split('/').Skip(1)) t = t == null ? null : Child(t, part);
                 if (t != null && (t.gameObject.activeInHierarchy || path.Contains('/'))) return t.gameObject;
             }
+            return null;
+        }
+
+        // "Name#N": the N-th child of that name (from 1), for siblings sharing a name.
+        private static Transform Child(Transform t, string part)
+        {
+            var hash = part.LastIndexOf('#');
+            if (hash < 0 || !int.TryParse(part.Substring(hash + 1), out var n)) return t.Find(part);
+            for (var i = 0; i < t.childCount; i++)
+                if (t.GetChild(i).name == part.Substring(0, hash) && --n == 0) return t.GetChild(i);
             return null;
         }
 

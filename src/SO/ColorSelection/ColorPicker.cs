@@ -1,4 +1,5 @@
 using System;
+using ColorSelection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -16,11 +17,14 @@ public class ColorPicker : MonoBehaviour
     private Color _color;
     private bool _useAlpha;
     private bool _updatingFields;
+    private bool _applyPending;
     private Action<Color> _onColorChanged;
 
     private void Awake()
     {
         _instance = this;
+
+        ColorSelectionManager.OnColorSelectionOpened += CancelApply;
 
         hexInput.onEndEdit.AddListener(SetColorFromHex);
         redSlider.onValueChanged.AddListener(SetColorFromSliders);
@@ -38,13 +42,31 @@ public class ColorPicker : MonoBehaviour
 
         if (_instance == null) return;
 
-        //Showing a colour other than the one on the panel (a recent colour) is a colour change
-        var colorChanged = _instance._onColorChanged != null && _instance._color != original;
+        //A colour other than the one on the panel (a recent colour) is applied, unless the panel was opened on another material
+        _instance._applyPending = _instance._color != original;
 
         _instance._onColorChanged = onColorChanged;
         _instance._useAlpha = useAlpha;
         _instance.alphaSlider.gameObject.SetActive(useAlpha);
-        _instance.SetColor(original, colorChanged);
+        _instance.SetColor(original, false);
+    }
+
+    private void CancelApply()
+    {
+        _applyPending = false;
+    }
+
+    private void Update()
+    {
+        if (!_applyPending) return;
+
+        _applyPending = false;
+        _onColorChanged?.Invoke(_color);
+    }
+
+    private void OnDestroy()
+    {
+        ColorSelectionManager.OnColorSelectionOpened -= CancelApply;
     }
 
     private void SetColorFromHex(string hex)

@@ -6,10 +6,10 @@ namespace GeneralSystems
         MainMenu,
         Placing,
         BluePrint,
-        BuildingMenu,
         Screenshotting,
         Playing,
-        Normal,
-        Hide
+        Hide,
+        Normal = BluePrint,
+        BuildingMenu = MainMenu
     }
 }
