@@ -23,7 +23,8 @@ namespace UnityEngine
         /// While true, new GameObjects are assets (prefabs): they never run their scripts nor are found in the scene.
         public static bool BuildingAssets;
 
-        /// Runs once a frame after Update (DOTween, physics triggers, Cinemachine).
+        /// Run once a frame: BeforeLateUpdate after the scripts' Update and before coroutines resume (DOTween,
+        /// constraints), AfterLateUpdate after LateUpdate (Cinemachine).
         public static event Action BeforeLateUpdate;
         public static event Action AfterLateUpdate;
         public static event Action BeforeUpdate;
@@ -230,8 +231,8 @@ namespace UnityEngine
             }
             Each(behaviours, "Update");
             RunPosted();
-            Coroutines.Step(false);
             BeforeLateUpdate?.Invoke();
+            Coroutines.Step(false);
             Each(behaviours, "LateUpdate");
             AfterLateUpdate?.Invoke();
             Coroutines.Step(true);

@@ -50,11 +50,15 @@ namespace Saving
         private float _autoSaveInterval;
         private float _autoSaveTimer;
         private bool _autoSaveWarned;
+        private bool _workshopItemsFetched;
 
         private void Awake()
         {
             instance = this;
+            SteamWorkshop.OnAllItemsDownloaded += SetWorkshopItemsFetched;
         }
+
+        private void SetWorkshopItemsFetched() => _workshopItemsFetched = true;
 
         private void Start()
         {
@@ -64,6 +68,7 @@ namespace Saving
         private IEnumerator LoadingGame()
         {
             yield return null;
+            yield return new WaitUntil(() => _workshopItemsFetched || !SteamManager.Initialized);
 
             CurrentSaveSlotSave slotSave = (CurrentSaveSlotSave)ReadSave(typeof(CurrentSaveSlotSave));
 
@@ -213,6 +218,11 @@ namespace Saving
         {
             if (GameLoaded)
                 SaveGame();
+        }
+
+        private void OnDestroy()
+        {
+            SteamWorkshop.OnAllItemsDownloaded -= SetWorkshopItemsFetched;
         }
     }
 }
