@@ -1,3 +1,5 @@
+// Stand-in for the third-party colour picker asset the game shows (ColorPicker.Create): a small working
+// replacement with an "Enter Color" hex field and red/green/blue/alpha sliders that calls back as the colour changes.
 using System;
 using ColorSelection;
 using TMPro;
