@@ -193,11 +193,14 @@ namespace Player
                     case Selectable se: sb.Append($" interactable={se.interactable}"); break;
                     case CanvasGroup cg: sb.Append($" alpha={cg.alpha:F2} blocksRaycasts={cg.blocksRaycasts}"); break;
                     case Renderer r:
-                        sb.Append($" materials=[{string.Join(", ", r.sharedMaterials.Select(m => m == null ? "none" : $"{m.name} {m.color}{Textures(m)}{Window(m)}"))}]");
+                        sb.Append($" materials=[{string.Join(", ", r.sharedMaterials.Select(m => m == null ? "none" : $"{m.name} {m.color}{(m.IsKeywordEnabled("_EMISSION") ? " emission" : "")}{Textures(m)}{Window(m)}"))}]");
                         break;
                     case Light l: sb.Append($" intensity={l.intensity:F2} color={l.color} temperature={l.colorTemperature}"); break;
                     case UnityEngine.Rendering.Volume v: sb.Append($" profile={v.sharedProfile?.name}"); break;
                     case ParticleSystem p: sb.Append($" startColor={p.main.startColor.color}"); break;
+                    case AudioSource a: sb.Append($" clip={a.clip?.name} volume={a.volume:F2} playing={a.isPlaying}"); break;
+                    case UnityEngine.VFX.VisualEffect v: sb.Append($" playing={v.playing}"); break;
+                    case UnityEngine.Rendering.Universal.DecalProjector d: sb.Append($" size={d.size}"); break;
                     case Camera cam: sb.Append($" ortho={cam.orthographic} size={cam.orthographicSize:F2} fov={cam.fieldOfView:F1}"); break;
                     case Cinemachine.CinemachineVirtualCamera v: sb.Append($" size={v.m_Lens.OrthographicSize:F2} fov={v.m_Lens.FieldOfView:F2}"); break;
                     case Cinemachine.CinemachineTransposer tr: sb.Append($" offset={tr.m_FollowOffset}"); break;

@@ -139,6 +139,8 @@ namespace Player
             var tips = Of<UI.Tips.TipsManager>(canvas).gameObject;
             Set(tips.GetComponent<UI.Tips.TipsManager>(), "allTips", new[] { "cameraTip", "placingTip", "paintTip", "interactionTip" }
                 .Select(tip => Add<ContentSizeFitter>(tips, tip + "/Text").transform.parent.gameObject));
+            foreach (var c in new Component[] { Of<Placing.PlacingObjects>(systems), Of<Placing.ObjectSelecting>(systems) })
+                Set(c, "defaultParent", Shared["furnitureParent"].transform);
             Set(Of<RoomCreationManager>(systems), "quadFloor", FloorPrefab, "ceilingTilePrefab", CeilingPrefab);
             Set(Of<ColumnsPlacing>(systems), "column", Prefab("Column", g => Mesh(g, "Walls", new Vector3(0.1f, 2, 0.1f), 2).AddComponent<BaseWall>()),
                 "innerColumn", Prefab("InnerColumn", g => Mesh(g, "Walls", new Vector3(0.1f, 2, 0.1f), 2).AddComponent<InnerColumn>()));

@@ -77,16 +77,16 @@ namespace Tests
         {
             var o = Run(Play, new[] { $"ui click {Tiles}4/MenuItemFurniture/itemButton", "mouseat 0 0 0", "click", "wait 1", "key Tab",
                 $"ui click {Ui}deleteAllFurnitureButton", $"show {Ui}confirmationPanel/deleteFurnitureText", $"show {Ui}confirmationPanel/deleteAllText",
-                $"ui click {Ui}confirmationPanel/noButton", "wait 1", $"show {Ui}confirmationPanel", $"tree {Pivot} 1", $"ui click {Ui}deleteAllFurnitureButton",
-                $"ui click {Ui}confirmationPanel/yesButton", "wait 1", $"tree {Pivot} 1", $"ui drag 1 {Ui}LineDrawer/Grid/Point_5_2 {Lines}/Line#3 {Lines}/Line#4",
+                $"ui click {Ui}confirmationPanel/noButton", "wait 1", $"show {Ui}confirmationPanel", $"tree {Pivot} 2", $"ui click {Ui}deleteAllFurnitureButton",
+                $"ui click {Ui}confirmationPanel/yesButton", "wait 1", $"tree {Pivot} 2", $"ui drag 1 {Ui}LineDrawer/Grid/Point_5_2 {Lines}/Line#3 {Lines}/Line#4",
                 "wait 1", $"tree {Lines} 1", "key Tab", $"show {Message}", $"ui click {Ui}eraserButton", $"ui click {Lines}/Line#1", "wait 1", $"tree {Lines} 1",
                 $"ui click {Ui}pencilButton", Drag((5, 2), (6, 2)), Drag((7, 2), (8, 2), (9, 2)), $"ui click {Ui}leaveBlueprintButton", "state", "room" });
             Assert.Contains("deleteFurnitureText: active=True", o);
             Assert.Contains("deleteAllText: active=False", o);
             Assert.Contains("confirmationPanel: active=False", o);
-            Assert.Contains("Chair(Clone)", After(o, $"tree {Pivot} 1"));
-            Assert.DoesNotContain("Chair(Clone)", After(o, $"tree {Pivot} 1", 2));
-            Assert.Equal(14, Count(After(o, $"tree {Pivot} 1", 2), "  WallNormal"));
+            Assert.Contains("Chair(Clone)", After(o, $"tree {Pivot} 2"));
+            Assert.DoesNotContain("Chair(Clone)", After(o, $"tree {Pivot} 2", 2));
+            Assert.Equal(14, Count(After(o, $"tree {Pivot} 2", 2), "  WallNormal"));
             Assert.Equal(2, Count(After(o, "ui drag 1"), "Sound: RemovingClip"));
             Assert.Equal(12, Count(After(o, $"tree {Lines} 1"), "  Line"));
             Assert.Contains(NotClosed, o);
@@ -113,7 +113,7 @@ namespace Tests
         [Fact]
         public void AWindowAndADoorOnAWallHideAndShowWithItAndTheWallShaderCutsTheWindowOut()
         {
-            const string window = "show " + Pivot + "/Window(Clone)", door = "show " + Pivot + "/Door(Clone)", wall = "show " + Pivot + "/WallNormal#2";
+            const string window = "show " + Pivot + "/Furniture/Window(Clone)", door = "show " + Pivot + "/Furniture/Door(Clone)", wall = "show " + Pivot + "/WallNormal#2";
             var o = Run(Play, new[] { $"ui click {Tiles}18/MenuItemFurniture/itemButton", "mouseat 0 0.8 1.45", "click", "wait 1",
                 $"ui click {Tiles}19/MenuItemFurniture/itemButton", "mouseat 1.5 0.5 1.45", "click", "wait 1", wall, window, door, "key Q", "wait 1",
                 wall, window, door, "key E", "wait 1", window, door });

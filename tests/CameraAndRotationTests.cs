@@ -61,8 +61,8 @@ namespace Tests
         {
             const string wall = "Room/Pivot/WallNormal";
             var o = Run("key Q", "wait 1", $"show {wall}", "key E", "wait 0.5", "key E", "wait 1", $"show {wall}");
-            var scales = Shown(o, wall, "scale");
-            Assert.NotEqual(scales[0][0], scales[1][0]);
+            var layers = Shown(o, wall, "layer");
+            Assert.NotEqual(layers[0][0], layers[1][0]);
         }
 
         [Fact]

@@ -15,15 +15,15 @@ namespace Tests
 
         // The `show` blocks of objects whose path starts with path, in order.
         private static string[] Shown(string output, string path) =>
-            Regex.Split(output, @"\n(?! )").Where(b => b.StartsWith("Room/Pivot/" + path)).ToArray();
+            Regex.Split(output, @"\n(?! )").Where(b => b.StartsWith("Room/Pivot/Furniture/" + path)).ToArray();
 
         private static int Count(string output, string text) => Regex.Matches(output, Regex.Escape(text)).Count;
 
         [Fact]
         public void ATileGivesAGhostThatFollowsTheMouseRotatesAndIsPlacedWithTheDropSoundAndPuff()
         {
-            var o = Run(Pick(4), "mouseat -1 0 0", "frames 1", "show Room/Pivot/Chair(Clone)", "mouseat 0.5 0 0.5", "scroll 1",
-                "hold shift", "scroll 1", "release shift", "show Room/Pivot/Chair(Clone)", "click", "wait 1", "show Room/Pivot/Chair(Clone)");
+            var o = Run(Pick(4), "mouseat -1 0 0", "frames 1", "show Room/Pivot/Furniture/Chair(Clone)", "mouseat 0.5 0 0.5", "scroll 1",
+                "hold shift", "scroll 1", "release shift", "show Room/Pivot/Furniture/Chair(Clone)", "click", "wait 1", "show Room/Pivot/Furniture/Chair(Clone)");
             var chair = Shown(o, "Chair");
             Assert.Contains("pos=(-1.00, 0.01,", chair[0]);
             Assert.Contains("rot=(0.00, 47.00, 0.00)", chair[1]);
@@ -41,9 +41,9 @@ namespace Tests
             var o = Run($"show {Tiles}4/MenuItemFurniture/newIcon", $"show {Tiles}15/MenuItemFurniture/updatedIcon",
                 $"show {Tiles}1/MenuItemFurniture/newIcon", $"show {Tiles}29/MenuItemFurniture/lockIcon", $"show {Tiles}29/MenuItemFurniture/itemButton",
                 Pick(29), "mouseat 0 0 1", "tree Room/Pivot 1", Pick(4), "mouseat 0 0 1", "show Canvas/ItemRemovalUI/trashcanIcon",
-                "show Room/Pivot/Chair(Clone)", "key Escape", "wait 1", "show Canvas/ItemRemovalUI/trashcanIcon", "show Room/Pivot/Chair(Clone)",
-                Pick(1), "mouseat 0 0 1", "show Room/Pivot/Table(Clone)", "ui click Canvas/ItemRemovalUI", "click", "wait 1",
-                "show Room/Pivot/Table(Clone)", "state");
+                "show Room/Pivot/Furniture/Chair(Clone)", "key Escape", "wait 1", "show Canvas/ItemRemovalUI/trashcanIcon", "show Room/Pivot/Furniture/Chair(Clone)",
+                Pick(1), "mouseat 0 0 1", "show Room/Pivot/Furniture/Table(Clone)", "ui click Canvas/ItemRemovalUI", "click", "wait 1",
+                "show Room/Pivot/Furniture/Table(Clone)", "state");
             Assert.Contains("newIcon: active=True", o);
             Assert.Contains("updatedIcon: active=True", o);
             Assert.Contains("1/MenuItemFurniture/newIcon: active=False", o);
@@ -55,8 +55,8 @@ namespace Tests
             Assert.Contains("trashcanIcon: active=False", o);
             Assert.Single(Shown(o, "Chair"));
             Assert.Single(Shown(o, "Table"));
-            Assert.Contains("no object Room/Pivot/Chair(Clone)", o);
-            Assert.Contains("no object Room/Pivot/Table(Clone)", o);
+            Assert.Contains("no object Room/Pivot/Furniture/Chair(Clone)", o);
+            Assert.Contains("no object Room/Pivot/Furniture/Table(Clone)", o);
             Assert.DoesNotContain("PlacingClip", o.Substring(o.IndexOf("> key Escape")));
             Assert.Contains("state Placing", o);
         }
@@ -65,8 +65,8 @@ namespace Tests
         public void AGhostOverlappingFurnitureIsRedAndRefusedUntilBTurnsItsCollisionOff()
         {
             var o = Run(Pick(4), "mouseat -1 0 0", "click", "wait 1", Pick(4), "mouseat -0.8 0 0.2", "frames 1",
-                "show Room/Pivot/Chair(Clone)#2", "click", "wait 1", "show Room/Pivot/Chair(Clone)#2",
-                "key B", "show Room/Pivot/Chair(Clone)#2", "click", "wait 1", "show Room/Pivot/Chair(Clone)#2");
+                "show Room/Pivot/Furniture/Chair(Clone)#2", "click", "wait 1", "show Room/Pivot/Furniture/Chair(Clone)#2",
+                "key B", "show Room/Pivot/Furniture/Chair(Clone)#2", "click", "wait 1", "show Room/Pivot/Furniture/Chair(Clone)#2");
             var ghost = Shown(o, "Chair(Clone)");
             Assert.Contains(Red, ghost[0]);
             Assert.Contains("CollisionChecker", ghost[1]);
@@ -78,11 +78,11 @@ namespace Tests
         [Fact]
         public void ItemsGoOnlyOnTheSurfacesTheirDataNamesAndALampOnATableFollowsIt()
         {
-            var o = Run(Pick(1), "mouseat 0 0 0", "click", "wait 1", Pick(4), "mouseat 0.2 0.76 -0.3", "frames 1", "show Room/Pivot/Chair(Clone)",
-                "key Escape", Pick(15), "mouseat 0.2 0.76 -0.3", "frames 1", "click", "wait 1", "show Room/Pivot/TableLamp(Clone)",
-                "show Room/Pivot/Table(Clone)", "key Q", "wait 1", "show Room/Pivot/TableLamp(Clone)", "show Room/Pivot/Table(Clone)",
-                "key E", "wait 1", Pick(14), "mouseat 0 0 1", "frames 1", "show Room/Pivot/Picture(Clone)", "mouseat 0 1.2 1.45", "click", "wait 1",
-                "show Room/Pivot/Picture(Clone)");
+            var o = Run(Pick(1), "mouseat 0 0 0", "click", "wait 1", Pick(4), "mouseat 0.2 0.76 -0.3", "frames 1", "show Room/Pivot/Furniture/Chair(Clone)",
+                "key Escape", Pick(15), "mouseat 0.2 0.76 -0.3", "frames 1", "click", "wait 1", "show Room/Pivot/Furniture/TableLamp(Clone)",
+                "show Room/Pivot/Furniture/Table(Clone)", "key Q", "wait 1", "show Room/Pivot/Furniture/TableLamp(Clone)", "show Room/Pivot/Furniture/Table(Clone)",
+                "key E", "wait 1", Pick(14), "mouseat 0 0 1", "frames 1", "show Room/Pivot/Furniture/Picture(Clone)", "mouseat 0 1.2 1.45", "click", "wait 1",
+                "show Room/Pivot/Furniture/Picture(Clone)");
             Assert.Contains("pos=(0.20, 0.01,", Shown(o, "Chair")[0]);
             var lamp = Shown(o, "TableLamp");
             var table = Shown(o, "Table(");
@@ -108,9 +108,9 @@ namespace Tests
         public void TheRuleButtonsLetFurnitureOverlapAndStandOutsideTheRoom()
         {
             var o = Run(Pick(4), "mouseat -1 0 0", "click", "wait 1", $"ui click {Rules}noCollisionButton", Pick(4), "mouseat -0.8 0 0.2",
-                "frames 1", "click", "wait 1", "show Room/Pivot/Chair(Clone)#2", $"ui click {Rules}noCollisionButton", Pick(4), "mouseat 5 0 -3",
-                "frames 1", "click", "wait 1", "show Room/Pivot/Chair(Clone)#3", "key Escape", $"ui click {Rules}freePlacementButton", Pick(4),
-                "mouseat 5 0 -3", "frames 1", "click", "wait 1", "show Room/Pivot/Chair(Clone)#3");
+                "frames 1", "click", "wait 1", "show Room/Pivot/Furniture/Chair(Clone)#2", $"ui click {Rules}noCollisionButton", Pick(4), "mouseat 5 0 -3",
+                "frames 1", "click", "wait 1", "show Room/Pivot/Furniture/Chair(Clone)#3", "key Escape", $"ui click {Rules}freePlacementButton", Pick(4),
+                "mouseat 5 0 -3", "frames 1", "click", "wait 1", "show Room/Pivot/Furniture/Chair(Clone)#3");
             Assert.Contains("No Collision: True", o);
             Assert.Contains("Free Placement: True", o);
             var chairs = Shown(o, "Chair(Clone)");

@@ -60,7 +60,7 @@ namespace Tests
                 "ui click Canvas/WorkshopWallsHolder/wallView/MenuItemWall/itemButton", "mouseon Room/Pivot/WallNormal", "frames 2", "click",
                 "frames 2", "show Room/Pivot/WallNormal",
                 "ui click Canvas/FurnitureHolder/View30/MenuItemFurniture/itemButton", "mouseat 0 0 0", "frames 3", "click", "frames 3",
-                "show Room/Pivot/1003(Clone)");
+                "show Room/Pivot/Furniture/1003(Clone)");
             Assert.Contains("text=\"Loading workshop items... 3/3\"", output);
             Assert.Contains("wallView\n    MenuItemWall", output);
             Assert.Contains("floorView\n    MenuItemFloor", output);

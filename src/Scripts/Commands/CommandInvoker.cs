@@ -22,6 +22,7 @@ namespace GeneralSystems.Commands
             SaveManager.OnGameLoaded += DestroyCommands;
             RoomCreationManager.OnRoomGenerated += DestroyCommands;
             BlueprintUI.OnDeleteAllPressed += DestroyCommands;
+            BlueprintUI.OnDeleteFurniturePressed += DestroyCommands;
             PlacingObjects.OnNewObjectSet += BlockExecution;
             PlacingObjects.OnObjectPlaced += UnBlockExecution;
             PlacingObjects.OnHoveringObjectRemoved += UnBlockExecution;
@@ -49,6 +50,11 @@ namespace GeneralSystems.Commands
 
             if (newCommand)
             {
+                foreach (ICommand redoCommand in RedoList)
+                {
+                    redoCommand.DestroyCommand();
+                }
+
                 RedoList.Clear();
             }
         }
@@ -115,6 +121,7 @@ namespace GeneralSystems.Commands
             SaveManager.OnGameLoaded -= DestroyCommands;
             RoomCreationManager.OnRoomGenerated -= DestroyCommands;
             BlueprintUI.OnDeleteAllPressed -= DestroyCommands;
+            BlueprintUI.OnDeleteFurniturePressed -= DestroyCommands;
             PlacingObjects.OnNewObjectSet -= BlockExecution;
             PlacingObjects.OnObjectPlaced -= UnBlockExecution;
             PlacingObjects.OnHoveringObjectRemoved -= UnBlockExecution;

@@ -77,7 +77,7 @@ namespace GeneralSystems.Commands
         {
             Saving.SaveManager.OnSave -= DestroyCommand;
 
-            if (_objectToDelete == null)
+            if (_objectToDelete == null || _objectToDelete.activeSelf)
             {
                 return;
             }

@@ -36,7 +36,9 @@ namespace ItemSize
             if (excluded)
                 return;
 
-            Vector3 size = ConvertFromMeters(_item.GetComponent<Renderer>().bounds.size);
+            Vector3 scale = _item.transform.lossyScale;
+            Vector3 size = ConvertFromMeters(Vector3.Scale(_item.GetComponent<MeshFilter>().sharedMesh.bounds.size,
+                new Vector3(Mathf.Abs(scale.x), Mathf.Abs(scale.y), Mathf.Abs(scale.z))));
             sizeText.text = $"{size.x:0.##} x {size.y:0.##} x {size.z:0.##} {GetUnitSymbol()}";
         }
 

@@ -413,7 +413,7 @@ namespace Placing
             if (obj.TryGetComponent(out EmissionLightWithSwitchAlwaysOn emissionAlwaysOn) && !fetchedLightUpdate)
                 piece.isLoaded = false;
 
-            if (activeState && obj.TryGetComponent(out ISwitchable components))
+            if (obj.TryGetComponent(out ISwitchable components) && components.ActiveState != activeState)
             {
                 components.SwitchActiveState();
                 rend.materials = piece.materials;
