@@ -70,10 +70,12 @@ namespace Tests
         {
             var game = new Game();
             var labels = new[] { $"show {General}languageText", $"show {Menu}playButton/Text", $"show {Tabs}Controls/Text",
-                $"show {Tips}cameraTip/Text", "show Canvas/RoomsSelectionManager/Slot1/LastModified", "show Canvas/CustomWeatherLocalization/header" };
+                $"show {Tips}cameraTip/Text", "show Canvas/RoomsSelectionManager/Slot1/LastModified", "show Canvas/CustomWeatherLocalization/header",
+                "show Canvas/NewsLocalization/demoText" };
             var o = Run(game, new[] { $"ui click {General}nextLanguage", "frames 2" }.Concat(labels)
                 .Concat(Enumerable.Repeat($"ui click {General}nextLanguage", 6)).Append("frames 2").Concat(labels).ToArray());
             foreach (var text in new[] { "Deutsch", "Spielen", "Steuerung", "KAMERABEWEGUNG", "Letzte Änderung:", "Benutzerdefiniertes Wetter",
+                         "Unterstützen Sie uns, indem Sie unser NEUES SPIEL auf den Wunschzettel setzen!",
                          "日本語", "プレー", "制御 " })
                 Assert.Contains($"text=\"{text}\"", o);
             Assert.Contains("size=(162.00, 100.00)", Shown(o, Tabs + "Controls/Text"));

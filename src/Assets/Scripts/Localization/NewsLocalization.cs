@@ -92,6 +92,7 @@ namespace Localization
             guideText.text = _strings[VideoGuideFields.Guide][LanguageManager.CurrentLanguage];
             uploadText.text = _strings[VideoGuideFields.Upload][LanguageManager.CurrentLanguage];
             newUpdateText.text = _strings[VideoGuideFields.NewUpdateSoon][LanguageManager.CurrentLanguage];
+            demoText.text = _strings[VideoGuideFields.Demo][LanguageManager.CurrentLanguage];
         }
 
         private void OnDestroy()
