@@ -39,11 +39,11 @@ namespace UnityEngine.EventSystems
         // The UI object under the pointer (null when the pointer is over the world).
         public static GameObject Over { get; private set; }
 
-        // Whether a UI raycast can hit the object: active, its canvases enabled, no parent group blocking
+        // Whether a UI raycast can hit the object: active, not scaled to nothing, its canvases enabled, no parent group blocking
         // raycasts, and a raycast-target graphic in it (objects with no graphic at all count as hit).
         public static bool Hittable(GameObject go)
         {
-            if (go == null || !go.activeInHierarchy) return false;
+            if (go == null || !go.activeInHierarchy || go.transform.lossyScale.x == 0 || go.transform.lossyScale.y == 0) return false;
             for (var t = go.transform; t != null; t = t.parent)
             {
                 if (t.GetComponents<CanvasGroup>().Any(g => g.enabled && !g.blocksRaycasts)) return false;
