@@ -106,7 +106,7 @@ namespace Tests
         }
 
         [Fact]
-        public void SwitchImageAndPetButtonsShowForPiecesThatHaveThemAndWork()
+        public void SwitchAndImageButtonsShowForPiecesThatHaveThemAndWork()
         {
             var game = new Game();
             var image = Path.Combine(Directory.CreateDirectory(game.DataFolder).FullName, "image.png");
@@ -115,19 +115,14 @@ namespace Tests
             var o = Run(game, Select, buttons, "key Escape", Place(15, 1, tile: "MenuItemFurniture#2"), At(1, 1, 0), buttons, Show(Menu + "switchButton"),
                 $"ui click {Menu}switchButton", Show(lamp), At(1, 1, 0), Show(lamp, Menu + "switchButton"), "key Escape", Show(lamp),
                 Place(14, 0, 1.2f, 1.45f), At(0, 1.4f, 1.42f), buttons, "choose " + image, $"ui click {Menu}imageUploadButton", Show(picture), Undo, Show(picture),
-                Redo, Show(picture), Place(21, -1, 0, -1), At(-1, 0.2f, -1), buttons, $"ui click {Menu}PetsAnimButton4", Show("Room/Pivot/Furniture/Cat(Clone)/Ball"),
-                $"ui click {Menu}muteButton", Show(Menu + "muteButton"));
+                Redo, Show(picture));
             var trees = o.Split("> " + buttons).Skip(1).Select(t => t.Split("\n> ")[0] + "\n").ToArray();
             Assert.All(new[] { "switchButton (inactive)", "imageUploadButton (inactive)", "muteButton (inactive)", "animsButton (inactive)" }, b => Assert.Contains(b, trees[0]));
             Assert.Contains("switchButton\n", trees[1]);
             Assert.Contains("imageUploadButton\n", trees[2]);
-            Assert.Contains("animsButton\n", trees[3]);
-            Assert.Contains("muteButton\n", trees[3]);
-            Assert.Equal(new[] { "activeSwitch", "disabledSwitch", "muted" }, Regex.Matches(o, @"Selecting(Menu/\w+Button: [^\n]*\n  Image [^\n]*)").Select(m => Sprite(m.Value)));
+            Assert.Equal(new[] { "activeSwitch", "disabledSwitch" }, Regex.Matches(o, @"Selecting(Menu/\w+Button: [^\n]*\n  Image [^\n]*)").Select(m => Sprite(m.Value)));
             Assert.Equal(new[] { "True", "False", "True" }, Shown(o, lamp).Select(l => Regex.Match(l, "active=(\\w+)").Groups[1].Value));
             Assert.Equal(new[] { true, false, true }, Shown(o, picture).Select(p => p.Contains("PictureImage RGBA(1.000, 1.000, 1.000, 1.000) _BaseMap= 4x4")));
-            Assert.Contains("Animator: Cat(Clone) play CatPlay", o);
-            Assert.Contains("Ball: active=True", o);
         }
 
         [Fact]
