@@ -155,6 +155,14 @@ namespace Tests
         }
 
         [Fact]
+        public void APieceDeletedAgainAfterAnUndoComesBackOnTheNextUndo()
+        {
+            var o = Run(Select, "key Delete", Undo, Select, "key Delete", Undo, Show(Chair));
+            Assert.Contains("active=True", Shown(o, Chair).Last());
+            Assert.DoesNotContain("Exception", o);
+        }
+
+        [Fact]
         public void ARestoredDeletionSurvivesSavingAndAnUndonePlacementDroppedByANewOneIsNotSaved()
         {
             var game = new Game();

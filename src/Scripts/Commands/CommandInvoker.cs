@@ -40,14 +40,6 @@ namespace GeneralSystems.Commands
 
         public static void ExecuteCommand(ICommand command, bool newCommand = true)
         {
-            command.Execute();
-            UndoList.Add(command);
-            if (UndoList.Count > COMMANDS_STACK_SIZE)
-            {
-                UndoList[0].DestroyCommand();
-                UndoList.RemoveAt(0);
-            }
-
             if (newCommand)
             {
                 foreach (ICommand redoCommand in RedoList)
@@ -56,6 +48,14 @@ namespace GeneralSystems.Commands
                 }
 
                 RedoList.Clear();
+            }
+
+            command.Execute();
+            UndoList.Add(command);
+            if (UndoList.Count > COMMANDS_STACK_SIZE)
+            {
+                UndoList[0].DestroyCommand();
+                UndoList.RemoveAt(0);
             }
         }
 
