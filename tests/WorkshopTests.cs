@@ -70,6 +70,7 @@ namespace Tests
             Assert.DoesNotContain("CollisionChecker", placed);
             var data = Path.Combine(game.DataFolder, "data");
             Assert.True(File.Exists(data + "/Furniture/Workshop/1003/chair.obj"));
+            Assert.Contains("1003(Clone): active=True", game.Run("wait 3", "show Room/Pivot/Furniture/1003(Clone)"));
             Write(workshop, "subscriptions.json", "[1001,1002]"u8.ToArray());
             Assert.Contains("Loading workshop items... 2/2", game.Run("wait 3", "show Canvas/LoadingWorkshopItemsUI"));
             Assert.False(Directory.Exists(data + "/Furniture/Workshop/1003"));
