@@ -19,6 +19,7 @@ namespace Player
             CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
             CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
             Debug.Logged += line => Console.WriteLine("[log] " + line);
+            Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Desktop"));
             Scenes.Boot();
             StandInEngine.Frame();
             var commands = new Commands();
@@ -133,8 +134,16 @@ namespace Player
             bool ok;
             switch (verb)
             {
-                case "click": ok = PointerInput.Click(g); break;
-                case "rightclick": ok = PointerInput.Click(g, PointerEventData.InputButton.Right); break;
+                case "click":
+                case "rightclick":
+                    // As in Unity: the button is pressed over the object for a frame, released, and the click follows the release.
+                    var b = verb == "click" ? PointerEventData.InputButton.Left : PointerEventData.InputButton.Right;
+                    Input.Press(KeyCode.Mouse0 + (int)b);
+                    ok = PointerInput.Down(g, b);
+                    Frames(1);
+                    Input.Release(KeyCode.Mouse0 + (int)b);
+                    if (ok) PointerInput.Click(g, b);
+                    break;
                 case "hover": ok = PointerInput.Enter(g); break;
                 case "exit": PointerInput.Exit(); ok = true; break;
                 default: throw new ArgumentException("ui click|rightclick|hover|exit PATH");

@@ -108,6 +108,7 @@ namespace Player
 
             var left = Of<LeftUIMenu>(canvas).gameObject;
             var shop = UiButton(left, "shopButton");
+            shop.image.color = UiLight;
             Set(shop.gameObject.AddComponent<MenuThemedButtonWithToggle>(), "defaultColor", UiLight, "darkThemeColor", UiDark, "activeColor", UiAccent);
             var blueprint = UiButton(left, "bluePrintButton");
             Set(blueprint.gameObject.AddComponent<HoverImageColorTween>(), "baseColor", UiLight, "hoverColor", UiAccent, "image", blueprint.image);
@@ -119,6 +120,7 @@ namespace Player
             foreach (var b in categoryButtons)
             {
                 b.image.color = UiLight;
+                Set(b.gameObject.AddComponent<ImageThemeColorSwitch>(), "defaultColor", UiLight, "darkThemeColor", UiDark);
                 b.transform.localPosition = new Vector3(-280 + 80 * (b.transform.GetSiblingIndex() % 3), -80 * (b.transform.GetSiblingIndex() / 3), 0);
             }
             var views = categories.Select(c =>

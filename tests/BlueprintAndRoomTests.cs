@@ -11,8 +11,8 @@ namespace Tests
 
         private static readonly string[] Play = { "wait 3", "ui click Canvas/MainMenuUI/playButton", "wait 1" };
 
-        // Everything deleted (confirmed); the click lets the drawer drop the last point it drew.
-        private static readonly string[] Clear = { $"ui click {Ui}deleteAllButton", $"ui click {Ui}confirmationPanel/yesButton", "wait 1", "click" };
+        // Everything deleted (confirmed).
+        private static readonly string[] Clear = { $"ui click {Ui}deleteAllButton", $"ui click {Ui}confirmationPanel/yesButton", "wait 1" };
 
         // The pointer dragged over grid points with the left button held.
         private static string Drag(params (int, int)[] points) =>

@@ -20,7 +20,7 @@ namespace Tests
             };
             start.Environment["MDS_PERSISTENT_PATH"] = Path.Combine(DataFolder, "persistent");
             start.Environment["MDS_DATA_PATH"] = Path.Combine(DataFolder, "data");
-            start.Environment["HOME"] = Directory.CreateDirectory(Path.Combine(DataFolder, "Desktop")).Parent!.FullName;
+            start.Environment["HOME"] = DataFolder;
             using var process = Process.Start(start);
             process.StandardInput.Write(string.Join("\n", commands) + "\n");
             process.StandardInput.Close();

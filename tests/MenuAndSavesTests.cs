@@ -57,7 +57,7 @@ namespace Tests
         public void SlotsKeepTheirRoomsNamesAndSettingsThroughSlotChangesAndRestarts()
         {
             var game = new Game();
-            var first = game.Run(new[] { "wait 3", "ui click " + Menu + "playButton", "wait 1", "key Tab", "click",
+            var first = game.Run(new[] { "wait 3", "ui click " + Menu + "playButton", "wait 1", "key Tab",
                     "ui drag " + string.Join(" ", Enumerable.Range(2, 4).Select(j => "Canvas/BlueprintUI/LineDrawer/Grid/Point_7_" + j)),
                     "key Tab", "ui click Systems/WeatherController/weatherButton", "ui click Canvas/GeneralSettings/nextAutoSaveOption",
                     $"type {Slot}1/saveName Attic", "key Escape", "wait 1" }

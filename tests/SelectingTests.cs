@@ -143,7 +143,7 @@ namespace Tests
             var o = Run(Select, mirror, "key Escape", "ui click Canvas/GeneralSettings/previousAutoSaveOption", "wait 61", Undo, Show(Chair),
                 Select, mirror, mirror, "key Escape", "key Tab", Drag("6_2", "6_3"), "key Tab", Undo, Show(Chair),
                 Select, mirror, "key Escape", "key Tab", $"ui click {blueprint}deleteAllFurnitureButton", $"ui click {blueprint}confirmationPanel/yesButton",
-                "wait 1", "key Tab", Undo, ViewTile(3), "key Tab", $"ui click {blueprint}deleteAllButton", $"ui click {blueprint}confirmationPanel/yesButton", "wait 1", "click",
+                "wait 1", "key Tab", Undo, ViewTile(3), "key Tab", $"ui click {blueprint}deleteAllButton", $"ui click {blueprint}confirmationPanel/yesButton", "wait 1",
                 Drag("5_2", "6_2", "7_2", "8_2", "9_2", "9_3", "9_4", "9_5", "8_5", "7_5", "6_5", "5_5", "5_4", "5_3", "5_2"), "key Tab", Undo, Show(View),
                 ViewTile(5), "key Tab", Drag("9_2", "10_2", "10_3", "10_4", "10_5", "9_5"), "key Tab", "room", Undo, Show(View),
                 ViewTile(3), "ui click Canvas/MainMenuUI/openRoomSelectionButton", "wait 1", "ui click Canvas/RoomsSelectionManager/Slot2/button", "wait 3",

@@ -90,7 +90,7 @@ namespace Tests
         {
             var game = new Game();
             var themed = new[] { $"show {Menu}menuPanel", $"show {Menu}playButton/Text", $"show {Menu}settingsPanel",
-                "show Canvas/ThemeSwitchButton/Icon", "show Canvas/ThemeSwitchButton" };
+                "show Canvas/ThemeSwitchButton/Icon", "show Canvas/ThemeSwitchButton", "show Canvas/LeftUIMenu/buttonsParent/Floors" };
             var o = Run(game, themed.Concat(new[] { "ui click Canvas/ThemeSwitchButton", "wait 1" }).Concat(themed)
                 .Concat(new[] { $"ui click {Tabs}Video", $"ui click {Video}resolutionDropdown", $"show {Video}resolutionDropdown/Dropdown List",
                     $"show {Video}resolutionDropdown/Arrow" }).ToArray());
@@ -107,6 +107,7 @@ namespace Tests
             var again = Run(game, themed);
             Assert.Contains($"Image color={DarkColor}", Shown(again, Menu + "menuPanel"));
             Assert.Contains("rot=(0.00, 0.00, 0.00)", Shown(again, "Canvas/ThemeSwitchButton"));
+            Assert.Contains($"Image color={DarkColor}", Shown(again, "Canvas/LeftUIMenu/buttonsParent/Floors"));
         }
 
         [Fact]

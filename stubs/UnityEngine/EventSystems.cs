@@ -70,10 +70,10 @@ namespace UnityEngine.EventSystems
             return true;
         }
 
-        // A full click: pointer onto go, down, then click on the first object up the hierarchy that handles it.
-        public static bool Click(GameObject go, PointerEventData.InputButton button = PointerEventData.InputButton.Left)
+        // The click after the release: pointer onto go, then click on the first object up the hierarchy that handles it.
+        public static bool Click(GameObject go, PointerEventData.InputButton button)
         {
-            if (!Down(go, button)) return false;
+            if (!Enter(go)) return false;
             Hierarchy<IPointerClickHandler>(go, h => h.OnPointerClick(Data(go, button)));
             return true;
         }
