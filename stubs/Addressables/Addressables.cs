@@ -19,7 +19,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
 
         public TObject Result { get; }
         public AsyncOperationStatus Status { get; }
-        public bool IsDone => true;
         public Task<TObject> Task => System.Threading.Tasks.Task.FromResult(Result);
 
         public event Action<AsyncOperationHandle<TObject>> Completed
@@ -38,7 +37,6 @@ namespace UnityEngine.AddressableAssets
         [SerializeField] private string m_AssetGUID;
         public AssetReference() { }
         public AssetReference(string guid) { m_AssetGUID = guid; }
-        public string AssetGUID => m_AssetGUID;
 
         public AsyncOperationHandle<GameObject> InstantiateAsync(Vector3 position, Quaternion rotation, Transform parent = null)
         {

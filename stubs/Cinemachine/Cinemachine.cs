@@ -24,7 +24,6 @@ namespace Cinemachine
         public Transform m_Follow, m_LookAt;
         public LensSettings m_Lens = LensSettings.Default;
 
-        public int Priority { get => m_Priority; set => m_Priority = value; }
         public Transform Follow { get => m_Follow; set => m_Follow = value; }
         public Transform LookAt { get => m_LookAt; set => m_LookAt = value; }
 

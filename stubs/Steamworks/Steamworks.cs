@@ -1,4 +1,4 @@
-// Stand-in for Steamworks.NET: a local Steam client. Logged on; DLC not owned unless a test says so; remote storage and
+// Stand-in for Steamworks.NET: a local Steam client. Logged on; no DLC owned; remote storage and
 // the Workshop keep their files under Application.persistentDataPath/steam; callbacks and call results are delivered
 // by SteamAPI.RunCallbacks(); the overlay only logs the page asked for.
 using System;
@@ -16,8 +16,6 @@ namespace Steamworks
     {
         public uint m_AppId;
         public AppId_t(uint v) { m_AppId = v; }
-        public static explicit operator AppId_t(uint v) => new AppId_t(v);
-        public static explicit operator uint(AppId_t v) => v.m_AppId;
         public static bool operator ==(AppId_t a, AppId_t b) => a.m_AppId == b.m_AppId;
         public static bool operator !=(AppId_t a, AppId_t b) => a.m_AppId != b.m_AppId;
         public bool Equals(AppId_t o) => this == o;
@@ -29,11 +27,8 @@ namespace Steamworks
     [JsonConverter(typeof(SteamIdConverter))]
     public struct PublishedFileId_t : IEquatable<PublishedFileId_t>
     {
-        public static readonly PublishedFileId_t Invalid = new PublishedFileId_t(0);
         public ulong m_PublishedFileId;
         public PublishedFileId_t(ulong v) { m_PublishedFileId = v; }
-        public static explicit operator PublishedFileId_t(ulong v) => new PublishedFileId_t(v);
-        public static explicit operator ulong(PublishedFileId_t v) => v.m_PublishedFileId;
         public static bool operator ==(PublishedFileId_t a, PublishedFileId_t b) => a.m_PublishedFileId == b.m_PublishedFileId;
         public static bool operator !=(PublishedFileId_t a, PublishedFileId_t b) => !(a == b);
         public bool Equals(PublishedFileId_t o) => this == o;
@@ -48,7 +43,6 @@ namespace Steamworks
         public static readonly SteamAPICall_t Invalid = new SteamAPICall_t(0);
         public ulong m_SteamAPICall;
         public SteamAPICall_t(ulong v) { m_SteamAPICall = v; }
-        public static explicit operator ulong(SteamAPICall_t v) => v.m_SteamAPICall;
         public static bool operator ==(SteamAPICall_t a, SteamAPICall_t b) => a.m_SteamAPICall == b.m_SteamAPICall;
         public static bool operator !=(SteamAPICall_t a, SteamAPICall_t b) => !(a == b);
         public bool Equals(SteamAPICall_t o) => this == o;
@@ -59,7 +53,6 @@ namespace Steamworks
 
     public struct UGCUpdateHandle_t
     {
-        public static readonly UGCUpdateHandle_t Invalid = new UGCUpdateHandle_t(0);
         public ulong m_UGCUpdateHandle;
         public UGCUpdateHandle_t(ulong v) { m_UGCUpdateHandle = v; }
         public static bool operator ==(UGCUpdateHandle_t a, UGCUpdateHandle_t b) => a.m_UGCUpdateHandle == b.m_UGCUpdateHandle;
@@ -70,7 +63,6 @@ namespace Steamworks
 
     public struct UGCQueryHandle_t
     {
-        public static readonly UGCQueryHandle_t Invalid = new UGCQueryHandle_t(0);
         public ulong m_UGCQueryHandle;
         public UGCQueryHandle_t(ulong v) { m_UGCQueryHandle = v; }
         public static bool operator ==(UGCQueryHandle_t a, UGCQueryHandle_t b) => a.m_UGCQueryHandle == b.m_UGCQueryHandle;
@@ -79,7 +71,7 @@ namespace Steamworks
         public override int GetHashCode() => m_UGCQueryHandle.GetHashCode();
     }
 
-    /// Ids in JSON (assets, saves) are plain numbers; {"m_AppId": n} is read too.
+    /// Ids in JSON (assets, saves) are plain numbers.
     internal class SteamIdConverter : JsonConverter
     {
         private static System.Reflection.FieldInfo Field(Type t) => t.GetFields().First(x => !x.IsStatic);
@@ -88,7 +80,6 @@ namespace Steamworks
         public override object ReadJson(JsonReader r, Type t, object existing, JsonSerializer s)
         {
             var token = JToken.Load(r);
-            if (token is JObject o) token = o.Properties().FirstOrDefault()?.Value;
             var f = Field(t);
             var v = Activator.CreateInstance(t);
             if (token != null && token.Type != JTokenType.Null) f.SetValue(v, token.ToObject(f.FieldType));
@@ -96,41 +87,25 @@ namespace Steamworks
         }
     }
 
-    public enum EResult { k_EResultNone = 0, k_EResultOK = 1, k_EResultFail = 2, k_EResultNoConnection = 3, k_EResultInvalidParam = 8, k_EResultFileNotFound = 9 }
-    public enum EWorkshopFileType { k_EWorkshopFileTypeCommunity = 0, k_EWorkshopFileTypeMicrotransaction = 1, k_EWorkshopFileTypeCollection = 2 }
-    public enum ERemoteStoragePublishedFileVisibility
-    {
-        k_ERemoteStoragePublishedFileVisibilityPublic = 0, k_ERemoteStoragePublishedFileVisibilityFriendsOnly = 1,
-        k_ERemoteStoragePublishedFileVisibilityPrivate = 2, k_ERemoteStoragePublishedFileVisibilityUnlisted = 3
-    }
+    public enum EResult { k_EResultNone = 0, k_EResultOK = 1, k_EResultInvalidParam = 8, k_EResultFileNotFound = 9 }
+    public enum EWorkshopFileType { k_EWorkshopFileTypeCommunity = 0 }
     [Flags]
     public enum EItemState
     {
-        k_EItemStateNone = 0, k_EItemStateSubscribed = 1, k_EItemStateLegacyItem = 2, k_EItemStateInstalled = 4,
-        k_EItemStateNeedsUpdate = 8, k_EItemStateDownloading = 16, k_EItemStateDownloadPending = 32
+        k_EItemStateNone = 0, k_EItemStateSubscribed = 1, k_EItemStateInstalled = 4,
+        k_EItemStateNeedsUpdate = 8
     }
-    public enum EActivateGameOverlayToWebPageMode { k_EActivateGameOverlayToWebPageMode_Default, k_EActivateGameOverlayToWebPageMode_Modal }
-    public enum EOverlayToStoreFlag { k_EOverlayToStoreFlag_None, k_EOverlayToStoreFlag_AddToCart, k_EOverlayToStoreFlag_AddToCartAndShow }
+    public enum EActivateGameOverlayToWebPageMode { k_EActivateGameOverlayToWebPageMode_Default }
 
-    public struct CreateItemResult_t { public EResult m_eResult; public PublishedFileId_t m_nPublishedFileId; public bool m_bUserNeedsToAcceptWorkshopLegalAgreement; }
+    public struct CreateItemResult_t { public EResult m_eResult; public PublishedFileId_t m_nPublishedFileId; }
     public struct SubmitItemUpdateResult_t { public EResult m_eResult; public bool m_bUserNeedsToAcceptWorkshopLegalAgreement; public PublishedFileId_t m_nPublishedFileId; }
-    public struct DownloadItemResult_t { public AppId_t m_unAppID; public PublishedFileId_t m_nPublishedFileId; public EResult m_eResult; }
-    public struct ItemInstalled_t { public AppId_t m_unAppID; public PublishedFileId_t m_nPublishedFileId; }
-    public struct RemoteStoragePublishedFileSubscribed_t { public PublishedFileId_t m_nPublishedFileId; public AppId_t m_nAppID; }
-    public struct RemoteStoragePublishedFileUnsubscribed_t { public PublishedFileId_t m_nPublishedFileId; public AppId_t m_nAppID; }
-    public struct RemoteStorageSubscribePublishedFileResult_t { public EResult m_eResult; public PublishedFileId_t m_nPublishedFileId; }
-    public struct RemoteStorageUnsubscribePublishedFileResult_t { public EResult m_eResult; public PublishedFileId_t m_nPublishedFileId; }
-    public struct SteamUGCQueryCompleted_t { public UGCQueryHandle_t m_handle; public EResult m_eResult; public uint m_unNumResultsReturned, m_unTotalMatchingResults; public bool m_bCachedData; }
+    public struct DownloadItemResult_t { public PublishedFileId_t m_nPublishedFileId; }
+    public struct SteamUGCQueryCompleted_t { public UGCQueryHandle_t m_handle; public uint m_unNumResultsReturned; }
     public struct SteamUGCDetails_t
     {
         public PublishedFileId_t m_nPublishedFileId;
         public EResult m_eResult;
-        public EWorkshopFileType m_eFileType;
-        public AppId_t m_nConsumerAppID;
-        public string m_rgchTitle, m_rgchDescription, m_rgchTags, m_pchFileName;
-        public ERemoteStoragePublishedFileVisibility m_eVisibility;
-        public uint m_rtimeCreated, m_rtimeUpdated;
-        public int m_nFileSize;
+        public string m_rgchTags;
     }
 
     /// A broadcast handler for every result of type T.
@@ -168,8 +143,6 @@ namespace Steamworks
             _call = call;
             if (!Waiting.Contains(this)) Waiting.Add(this);
         }
-
-        public bool IsActive() => _call != SteamAPICall_t.Invalid;
         public void Cancel() { _call = SteamAPICall_t.Invalid; Waiting.Remove(this); }
         public void Dispose() => Cancel();
 
@@ -187,12 +160,9 @@ namespace Steamworks
     {
         private static readonly List<Action> Pending = new List<Action>();
         private static ulong _nextCall;
-        public static bool Initialized { get; private set; }
 
-        public static bool Init() => Initialized = true;
-        public static void Shutdown() => Initialized = false;
-        public static bool RestartAppIfNecessary(AppId_t app) => false;
-        public static bool IsSteamRunning() => true;
+        public static bool Init() => true;
+        public static void Shutdown() { }
 
         public static void RunCallbacks()
         {
@@ -225,16 +195,8 @@ namespace Steamworks
 
     public static class SteamApps
     {
-        private static readonly HashSet<AppId_t> Owned = new HashSet<AppId_t>();
-        public static bool BIsDlcInstalled(AppId_t app) => Owned.Contains(app);
-        public static bool BIsSubscribedApp(AppId_t app) => app == SteamUtils.GetAppID() || Owned.Contains(app);
-
-        /// Only tests call this: marks a DLC as owned (or not).
-        public static void SetDlcOwnedForTest(AppId_t app, bool owned)
-        {
-            if (owned) Owned.Add(app);
-            else Owned.Remove(app);
-        }
+        // The stand-in owns no DLC.
+        public static bool BIsDlcInstalled(AppId_t app) => false;
     }
 
     public static class SteamFriends
@@ -242,7 +204,6 @@ namespace Steamworks
         public static void ActivateGameOverlayToWebPage(string url,
             EActivateGameOverlayToWebPageMode mode = EActivateGameOverlayToWebPageMode.k_EActivateGameOverlayToWebPageMode_Default) =>
             Debug.Log("Steam overlay: web page " + url);
-        public static void ActivateGameOverlayToStore(AppId_t app, EOverlayToStoreFlag flag) => Debug.Log("Steam overlay: store page " + app);
     }
 
     public static class SteamRemoteStorage
@@ -260,24 +221,7 @@ namespace Steamworks
             return true;
         }
 
-        public static int FileRead(string file, byte[] data, int cubDataToRead)
-        {
-            if (!FileExists(file)) return 0;
-            var bytes = File.ReadAllBytes(PathOf(file));
-            var n = Math.Min(Math.Min(cubDataToRead, bytes.Length), data.Length);
-            Array.Copy(bytes, data, n);
-            return n;
-        }
-
         public static bool FileExists(string file) => File.Exists(PathOf(file));
-        public static int GetFileSize(string file) => FileExists(file) ? (int)new FileInfo(PathOf(file)).Length : 0;
-
-        public static bool FileDelete(string file)
-        {
-            if (!FileExists(file)) return false;
-            File.Delete(PathOf(file));
-            return true;
-        }
     }
 
     /// The Workshop: each item is a folder steam/workshop/&lt;id&gt;/ holding item.json (title, description, tags),
@@ -289,9 +233,7 @@ namespace Steamworks
         {
             public string title = "", description = "", preview;
             public string[] tags = Array.Empty<string>();
-            public ERemoteStoragePublishedFileVisibility visibility;
-            public EWorkshopFileType type;
-            public uint created, updated;
+            public uint updated;
         }
 
         private class Update
@@ -299,7 +241,6 @@ namespace Steamworks
             public PublishedFileId_t id;
             public string title, description, content, preview;
             public string[] tags;
-            public ERemoteStoragePublishedFileVisibility? visibility;
         }
 
         private static readonly Dictionary<ulong, Update> Updates = new Dictionary<ulong, Update>();
@@ -327,12 +268,6 @@ namespace Steamworks
         private static List<ulong> Subscriptions() =>
             File.Exists(SubsFile) ? JsonConvert.DeserializeObject<List<ulong>>(File.ReadAllText(SubsFile)) : new List<ulong>();
 
-        private static void SaveSubscriptions(List<ulong> subs)
-        {
-            Directory.CreateDirectory(Root);
-            File.WriteAllText(SubsFile, JsonConvert.SerializeObject(subs));
-        }
-
         private static void CopyFolder(string from, string to)
         {
             if (Directory.Exists(to)) Directory.Delete(to, true);
@@ -351,7 +286,7 @@ namespace Steamworks
             Directory.CreateDirectory(Root);
             var ids = Directory.GetDirectories(Root).Select(d => ulong.TryParse(Path.GetFileName(d), out var n) ? n : 0);
             var id = new PublishedFileId_t(Math.Max(1000, ids.DefaultIfEmpty(0UL).Max()) + 1);
-            Write(id, new Item { type = type, created = Now, updated = Now });
+            Write(id, new Item { updated = Now });
             return SteamAPI.Post(new CreateItemResult_t { m_eResult = EResult.k_EResultOK, m_nPublishedFileId = id });
         }
 
@@ -374,7 +309,6 @@ namespace Steamworks
         public static bool SetItemTags(UGCUpdateHandle_t h, IList<string> tags) => Change(h, u => u.tags = tags.ToArray());
         public static bool SetItemContent(UGCUpdateHandle_t h, string folder) => Change(h, u => u.content = folder);
         public static bool SetItemPreview(UGCUpdateHandle_t h, string file) => Change(h, u => u.preview = file);
-        public static bool SetItemVisibility(UGCUpdateHandle_t h, ERemoteStoragePublishedFileVisibility v) => Change(h, u => u.visibility = v);
 
         public static SteamAPICall_t SubmitItemUpdate(UGCUpdateHandle_t h, string changeNote)
         {
@@ -390,7 +324,6 @@ namespace Steamworks
                     item.title = u.title ?? item.title;
                     item.description = u.description ?? item.description;
                     item.tags = u.tags ?? item.tags;
-                    item.visibility = u.visibility ?? item.visibility;
                     item.updated = Now;
                     if (u.content != null) CopyFolder(u.content, Path.Combine(ItemDir(u.id), "content"));
                     if (u.preview != null)
@@ -437,44 +370,14 @@ namespace Steamworks
 
         public static bool DownloadItem(PublishedFileId_t id, bool bHighPriority)
         {
-            var app = SteamUtils.GetAppID();
             if (Read(id) == null)
             {
-                SteamAPI.Broadcast(new DownloadItemResult_t { m_unAppID = app, m_nPublishedFileId = id, m_eResult = EResult.k_EResultFileNotFound });
+                SteamAPI.Broadcast(new DownloadItemResult_t { m_nPublishedFileId = id });
                 return false;
             }
             CopyFolder(Path.Combine(ItemDir(id), "content"), InstallDir(id));
-            SteamAPI.Broadcast(new DownloadItemResult_t { m_unAppID = app, m_nPublishedFileId = id, m_eResult = EResult.k_EResultOK });
-            SteamAPI.Broadcast(new ItemInstalled_t { m_unAppID = app, m_nPublishedFileId = id });
+            SteamAPI.Broadcast(new DownloadItemResult_t { m_nPublishedFileId = id });
             return true;
-        }
-
-        public static SteamAPICall_t SubscribeItem(PublishedFileId_t id)
-        {
-            var subs = Subscriptions();
-            var found = Read(id) != null;
-            if (found && !subs.Contains(id.m_PublishedFileId))
-            {
-                subs.Add(id.m_PublishedFileId);
-                SaveSubscriptions(subs);
-                SteamAPI.Broadcast(new RemoteStoragePublishedFileSubscribed_t { m_nPublishedFileId = id, m_nAppID = SteamUtils.GetAppID() });
-            }
-            return SteamAPI.Post(new RemoteStorageSubscribePublishedFileResult_t
-                { m_nPublishedFileId = id, m_eResult = found ? EResult.k_EResultOK : EResult.k_EResultFileNotFound });
-        }
-
-        public static SteamAPICall_t UnsubscribeItem(PublishedFileId_t id)
-        {
-            var subs = Subscriptions();
-            var found = subs.Remove(id.m_PublishedFileId);
-            if (found)
-            {
-                SaveSubscriptions(subs);
-                if (Directory.Exists(InstallDir(id))) Directory.Delete(InstallDir(id), true);
-                SteamAPI.Broadcast(new RemoteStoragePublishedFileUnsubscribed_t { m_nPublishedFileId = id, m_nAppID = SteamUtils.GetAppID() });
-            }
-            return SteamAPI.Post(new RemoteStorageUnsubscribePublishedFileResult_t
-                { m_nPublishedFileId = id, m_eResult = found ? EResult.k_EResultOK : EResult.k_EResultFileNotFound });
         }
 
         public static UGCQueryHandle_t CreateQueryUGCDetailsRequest(PublishedFileId_t[] ids, uint count)
@@ -486,10 +389,8 @@ namespace Steamworks
 
         public static SteamAPICall_t SendQueryUGCRequest(UGCQueryHandle_t h)
         {
-            var ok = Queries.TryGetValue(h.m_UGCQueryHandle, out var ids);
-            var n = ok ? (uint)ids.Length : 0;
-            return SteamAPI.Post(new SteamUGCQueryCompleted_t
-                { m_handle = h, m_eResult = ok ? EResult.k_EResultOK : EResult.k_EResultInvalidParam, m_unNumResultsReturned = n, m_unTotalMatchingResults = n });
+            var n = Queries.TryGetValue(h.m_UGCQueryHandle, out var ids) ? (uint)ids.Length : 0;
+            return SteamAPI.Post(new SteamUGCQueryCompleted_t { m_handle = h, m_unNumResultsReturned = n });
         }
 
         public static bool GetQueryUGCResult(UGCQueryHandle_t h, uint index, out SteamUGCDetails_t details)
@@ -500,17 +401,7 @@ namespace Steamworks
             var item = Read(id);
             details = new SteamUGCDetails_t { m_nPublishedFileId = id, m_eResult = item == null ? EResult.k_EResultFileNotFound : EResult.k_EResultOK };
             if (item == null) return true;
-            var files = Directory.Exists(Path.Combine(ItemDir(id), "content")) ? Directory.GetFiles(Path.Combine(ItemDir(id), "content")) : Array.Empty<string>();
-            details.m_eFileType = item.type;
-            details.m_nConsumerAppID = SteamUtils.GetAppID();
-            details.m_rgchTitle = item.title;
-            details.m_rgchDescription = item.description;
             details.m_rgchTags = string.Join(",", item.tags);
-            details.m_pchFileName = files.Length > 0 ? Path.GetFileName(files[0]) : "";
-            details.m_nFileSize = files.Sum(f => (int)new FileInfo(f).Length);
-            details.m_eVisibility = item.visibility;
-            details.m_rtimeCreated = item.created;
-            details.m_rtimeUpdated = item.updated;
             return true;
         }
 

@@ -104,11 +104,6 @@ namespace TMPro
             _list.SetActive(true);
         }
 
-        public void Hide()
-        {
-            IsExpanded = false;
-            if (_list != null) Destroy(_list);
-        }
         public virtual void OnPointerClick(PointerEventData eventData) { if (eventData.button == PointerEventData.InputButton.Left) Show(); }
     }
 }

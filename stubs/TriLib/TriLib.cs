@@ -22,8 +22,6 @@ namespace TriLibCore
 
     public class AssetLoaderContext
     {
-        public string Filename;
-        public AssetLoaderOptions Options;
         public GameObject RootGameObject;
     }
 
@@ -54,7 +52,7 @@ namespace TriLibCore
             Action<IContextualizedError> onError = null, GameObject wrapperGameObject = null, AssetLoaderOptions assetLoaderOptions = null,
             object customContextData = null, bool haltTask = false, Action<AssetLoaderContext> onPreloadComplete = null, bool isZipFile = false)
         {
-            var context = new AssetLoaderContext { Filename = path, Options = assetLoaderOptions ?? CreateDefaultLoaderOptions() };
+            var context = new AssetLoaderContext();
             Pending.Add(() =>
             {
                 try
@@ -173,9 +171,7 @@ namespace TriLibCore.SFB
 {
     public struct ExtensionFilter
     {
-        public string Name;
-        public string[] Extensions;
-        public ExtensionFilter(string filterName, params string[] filterExtensions) { Name = filterName; Extensions = filterExtensions; }
+        public ExtensionFilter(string filterName, params string[] filterExtensions) { }
     }
 
     public class ItemWithStream

@@ -14,7 +14,6 @@ namespace UnityEngine
         public float orthographicSize { get; set; } = 5;
         public float fieldOfView { get; set; } = 60;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000;
         public RenderTexture targetTexture { get; set; }
 
         public static Camera main

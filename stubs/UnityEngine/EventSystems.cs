@@ -21,8 +21,6 @@ namespace UnityEngine.EventSystems
         public enum InputButton { Left, Right, Middle }
         public PointerEventData(EventSystem eventSystem) { }
         public InputButton button { get; set; }
-        public Vector2 position { get; set; }
-        public GameObject pointerEnter { get; set; }
     }
 
     public interface IEventSystemHandler { }
@@ -66,7 +64,7 @@ namespace UnityEngine.EventSystems
         public static bool Down(GameObject go, PointerEventData.InputButton button = PointerEventData.InputButton.Left)
         {
             if (!Enter(go)) return false;
-            Hierarchy<IPointerDownHandler>(go, h => h.OnPointerDown(Data(go, button)));
+            Hierarchy<IPointerDownHandler>(go, h => h.OnPointerDown(Data(button)));
             return true;
         }
 
@@ -74,18 +72,18 @@ namespace UnityEngine.EventSystems
         public static bool Click(GameObject go, PointerEventData.InputButton button)
         {
             if (!Enter(go)) return false;
-            Hierarchy<IPointerClickHandler>(go, h => h.OnPointerClick(Data(go, button)));
+            Hierarchy<IPointerClickHandler>(go, h => h.OnPointerClick(Data(button)));
             return true;
         }
 
-        private static PointerEventData Data(GameObject go, PointerEventData.InputButton button) =>
-            new PointerEventData(EventSystem.current) { button = button, position = Input.mousePosition, pointerEnter = go };
+        private static PointerEventData Data(PointerEventData.InputButton button) =>
+            new PointerEventData(EventSystem.current) { button = button };
 
         private static void Move(GameObject go)
         {
             var chain = new List<GameObject>();
             for (var t = go == null ? null : go.transform; t != null; t = t.parent) chain.Add(t.gameObject);
-            var data = Data(go, PointerEventData.InputButton.Left);
+            var data = Data(PointerEventData.InputButton.Left);
             foreach (var g in _hovered.Where(h => h != null && !chain.Contains(h)).ToList()) Send<IPointerExitHandler>(g, h => h.OnPointerExit(data));
             var entered = chain.Where(c => !_hovered.Contains(c)).ToList();
             _hovered = chain;

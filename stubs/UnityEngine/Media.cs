@@ -25,7 +25,6 @@ namespace UnityEngine
             Begin(clip);
         }
 
-        public void PlayOneShot(AudioClip c) => PlayOneShot(c, 1);
         public void PlayOneShot(AudioClip c, float volumeScale)
         {
             if (c != null) Begin(c);
@@ -43,18 +42,12 @@ namespace UnityEngine
         private void OnDisable() => Stop();
     }
 
-    public class AnimationClip : Object
-    {
-        public float length { get; set; }
-    }
+    public class AnimationClip : Object { }
 
     public class Animator : Behaviour
     {
-        public string currentState { get; private set; }
-
         public void Play(string stateName)
         {
-            currentState = stateName;
             Debug.Log($"Animator: {name} play {stateName}");
         }
     }
@@ -62,21 +55,7 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         private Color _startColor = Color.white;
-        private bool _playing = true;
-        public bool isPlaying => _playing && gameObject.activeInHierarchy;
         public MainModule main => new MainModule(this);
-
-        public void Play()
-        {
-            _playing = true;
-            Debug.Log($"Particles: {name} play");
-        }
-
-        public void Stop()
-        {
-            _playing = false;
-            Debug.Log($"Particles: {name} stop");
-        }
 
         public struct MainModule
         {

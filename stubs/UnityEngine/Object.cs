@@ -6,12 +6,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using Object = UnityEngine.Object;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideInHierarchy = 1, DontSave = 52 }
-
     public class Object
     {
         private static int _nextId;
@@ -20,7 +17,6 @@ namespace UnityEngine
         internal bool destroyed;
 
         public virtual string name { get => _name ?? ""; set => _name = value; }
-        public HideFlags hideFlags { get; set; }
         public int GetInstanceID() => _id;
         public override string ToString() => $"{name} ({GetType().Name})";
 
@@ -52,19 +48,14 @@ namespace UnityEngine
 
         internal virtual Object CloneObject() => (Object)MemberwiseClone();
 
-        public static T Instantiate<T>(T original) where T : Object => (T)StandInEngine.Instantiate(original, null, false, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Instantiate(original, parent, false);
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object =>
             (T)StandInEngine.Instantiate(original, parent, worldPositionStays, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
-            (T)StandInEngine.Instantiate(original, null, false, (position, rotation));
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
             (T)StandInEngine.Instantiate(original, parent, false, (position, rotation));
-        public static Object Instantiate(Object original) => StandInEngine.Instantiate(original, null, false, null);
 
         public static T FindObjectOfType<T>() => FindObjectOfType<T>(false);
         public static T FindObjectOfType<T>(bool includeInactive) => FindObjectsOfType<T>(includeInactive).FirstOrDefault();
-        public static T[] FindObjectsOfType<T>() => FindObjectsOfType<T>(false);
         public static T[] FindObjectsOfType<T>(bool includeInactive) =>
             StandInEngine.AllComponents()
                 .Where(c => includeInactive || (c.gameObject.activeInHierarchy && (!(c is Behaviour b) || b.enabled)))
@@ -83,7 +74,6 @@ namespace UnityEngine
         public GameObject gameObject => go;
         public virtual Transform transform => go?.transform;
         public override string name { get => go?.name ?? base.name; set { if (go != null) go.name = value; else base.name = value; } }
-        public string tag { get => go.tag; set => go.tag = value; }
         public bool CompareTag(string t) => go.CompareTag(t);
         public T GetComponent<T>() => go.GetComponent<T>();
         public Component GetComponent(Type t) => go.GetComponent(t);
@@ -93,7 +83,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
         public T[] GetComponentsInParent<T>() => go.GetComponentsInParent<T>();
-        public void SendMessage(string method) => go.SendMessage(method);
     }
 
     public class Behaviour : Component
@@ -121,15 +110,7 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine);
         public void StopCoroutine(Coroutine routine) => Coroutines.Stop(routine);
-        public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(this, routine);
         public void StopAllCoroutines() => Coroutines.StopAll(this);
-        public void Invoke(string method, float time) => StartCoroutine(InvokeLater(method, time));
-        private IEnumerator InvokeLater(string method, float time)
-        {
-            yield return new WaitForSeconds(time);
-            Messages.Call(this, method);
-        }
-        public static void print(object message) => Debug.Log(message);
     }
 
     public sealed class GameObject : Object
@@ -142,8 +123,6 @@ namespace UnityEngine
 
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
-        public bool isStatic { get; set; }
-        public Scene scene => new Scene("MainScene");
 
         public GameObject() : this("New Game Object") { }
 
@@ -215,13 +194,6 @@ namespace UnityEngine
             StandInEngine.RegisterComponent(c);
         }
 
-        internal void ReplaceTransform(Transform t)
-        {
-            _transform = t;
-            _components[0] = t;
-            t.go = this;
-        }
-
         internal void RemoveComponent(Component c) => _components.Remove(c);
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
@@ -266,13 +238,6 @@ namespace UnityEngine
             return result.ToArray();
         }
 
-        public void SendMessage(string method)
-        {
-            foreach (var c in _components.ToArray()) Messages.Call(c, method);
-        }
-
-        public static GameObject Find(string path) => StandInEngine.Find(path);
-
         public static GameObject CreatePrimitive(PrimitiveType type)
         {
             var g = new GameObject(type.ToString());
@@ -285,22 +250,13 @@ namespace UnityEngine
         internal override Object CloneObject() => throw new InvalidOperationException("GameObjects are cloned by Cloner");
     }
 
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
-
-    public struct Scene
-    {
-        public Scene(string name) { this.name = name; }
-        public string name { get; }
-        public bool IsValid() => true;
-    }
+    public enum PrimitiveType { Cube }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class RequireComponent : Attribute
     {
         public readonly Type[] Types;
         public RequireComponent(Type t) { Types = new[] { t }; }
-        public RequireComponent(Type t, Type t2) { Types = new[] { t, t2 }; }
-        public RequireComponent(Type t, Type t2, Type t3) { Types = new[] { t, t2, t3 }; }
     }
 
     /// Unity's message dispatch by method name (Awake, Update, OnTriggerEnter, ...).

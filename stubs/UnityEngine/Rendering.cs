@@ -100,8 +100,6 @@ namespace UnityEngine
             Names.Add(name);
             return Ids[name] = Names.Count;
         }
-
-        public static string PropertyName(int id) => id > 0 && id <= Names.Count ? Names[id - 1] : id.ToString();
     }
 
     public class Material : Object
@@ -150,7 +148,6 @@ namespace UnityEngine
 
         public void SetColor(string n, Color c) => SetColor(Shader.PropertyToID(n), c);
         public void SetColor(int id, Color c) => P.Vectors[id] = c;
-        public Color GetColor(string n) => GetColor(Shader.PropertyToID(n));
         public Color GetColor(int id) => P.Vectors.TryGetValue(id, out var v) ? (Color)v : id == ColorId ? Color.white : Color.black;
         public bool HasColor(string n) => P.Vectors.ContainsKey(Shader.PropertyToID(n));
 
@@ -161,37 +158,20 @@ namespace UnityEngine
 
         public void SetFloat(string n, float v) => SetFloat(Shader.PropertyToID(n), v);
         public void SetFloat(int id, float v) => P.Floats[id] = v;
-        public float GetFloat(string n) => GetFloat(Shader.PropertyToID(n));
-        public float GetFloat(int id) => P.Floats.TryGetValue(id, out var v) ? v : 0;
-        public void SetInt(string n, int v) => SetFloat(n, v);
-        public void SetInt(int id, int v) => SetFloat(id, v);
-
-        public void SetTexture(string n, Texture t) => SetTexture(Shader.PropertyToID(n), t);
         public void SetTexture(int id, Texture t) => P.Textures[id] = t;
         public Texture GetTexture(string n) => GetTexture(Shader.PropertyToID(n));
         public Texture GetTexture(int id) => P.Textures.TryGetValue(id, out var t) ? t : null;
 
         private Vector4 ST(int id) => P.ScaleOffset.TryGetValue(id, out var v) ? v : new Vector4(1, 1, 0, 0);
-        public void SetTextureScale(string n, Vector2 s) => SetTextureScale(Shader.PropertyToID(n), s);
         public void SetTextureScale(int id, Vector2 s) { var v = ST(id); P.ScaleOffset[id] = new Vector4(s.x, s.y, v.z, v.w); }
-        public void SetTextureOffset(string n, Vector2 o) => SetTextureOffset(Shader.PropertyToID(n), o);
         public void SetTextureOffset(int id, Vector2 o) { var v = ST(id); P.ScaleOffset[id] = new Vector4(v.x, v.y, o.x, o.y); }
-        public Vector2 GetTextureScale(string n) => GetTextureScale(Shader.PropertyToID(n));
-        public Vector2 GetTextureScale(int id) { var v = ST(id); return new Vector2(v.x, v.y); }
-        public Vector2 GetTextureOffset(string n) => GetTextureOffset(Shader.PropertyToID(n));
-        public Vector2 GetTextureOffset(int id) { var v = ST(id); return new Vector2(v.z, v.w); }
-
-        public bool HasProperty(string n) => HasProperty(Shader.PropertyToID(n));
-        public bool HasProperty(int id) => P.Vectors.ContainsKey(id) || P.Floats.ContainsKey(id) || P.Textures.ContainsKey(id);
 
         public void EnableKeyword(string k) => P.Keywords.Add(k);
         public void DisableKeyword(string k) => P.Keywords.Remove(k);
         public bool IsKeywordEnabled(string k) => P.Keywords.Contains(k);
-
-        public void CopyPropertiesFromMaterial(Material m) => _props = m.P.Copy();
     }
 
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum TextureFormat { RGBA32 = 4, ARGB32 = 5 }
 
     public class Texture : Object
     {
@@ -207,11 +187,8 @@ namespace UnityEngine
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat format, bool mipChain)
         {
-            this.format = format;
             Resize(width, height);
         }
-
-        public TextureFormat format { get; }
 
         private void Resize(int w, int h)
         {
@@ -242,13 +219,6 @@ namespace UnityEngine
             return ms.ToArray();
         }
 
-        public Color GetPixel(int x, int y)
-        {
-            x = Mathf.Clamp(x, 0, width - 1); y = Mathf.Clamp(y, 0, height - 1);
-            var i = (y * width + x) * 4;
-            return new Color(_rgba[i] / 255f, _rgba[i + 1] / 255f, _rgba[i + 2] / 255f, _rgba[i + 3] / 255f);
-        }
-
         public void SetPixel(int x, int y, Color c)
         {
             if (x < 0 || y < 0 || x >= width || y >= height) return;
@@ -270,32 +240,22 @@ namespace UnityEngine
 
     public class RenderTexture : Texture
     {
-        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
-        public int depth { get; set; }
+        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
         public bool Create() => true;
     }
 
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
-            new Sprite { texture = texture, rect = rect, pivot = pivot };
+            new Sprite { texture = texture };
     }
-
-    public enum LightType { Spot, Directional, Point, Area }
-    public enum LightShadows { None, Hard, Soft }
 
     public class Light : Behaviour
     {
-        public LightType type { get; set; } = LightType.Point;
         public Color color { get; set; } = Color.white;
         public float intensity { get; set; } = 1;
         public float colorTemperature { get; set; } = 6570;
-        public bool useColorTemperature { get; set; }
-        public float range { get; set; } = 10;
-        public LightShadows shadows { get; set; }
     }
 }

@@ -30,19 +30,16 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode k) => Held.Contains(k);
         public static bool GetKeyDown(KeyCode k) => Down.Contains(k);
-        public static bool GetKeyUp(KeyCode k) => Up.Contains(k);
         public static bool GetMouseButton(int b) => Held.Contains(KeyCode.Mouse0 + b);
         public static bool GetMouseButtonDown(int b) => Down.Contains(KeyCode.Mouse0 + b);
         public static bool GetMouseButtonUp(int b) => Up.Contains(KeyCode.Mouse0 + b);
         public static float GetAxis(string axis) => Axes.TryGetValue(axis, out var v) ? v : 0;
-        public static float GetAxisRaw(string axis) => GetAxis(axis);
 
         // ---- set by the player ----
         public static void Press(KeyCode k) { if (Held.Add(k)) Down.Add(k); }
         public static void Release(KeyCode k) { if (Held.Remove(k)) Up.Add(k); }
         public static void SetMousePosition(Vector2 p) { mousePosition = new Vector3(p.x, p.y, 0); _mouseMoved = true; }
         public static void Scroll(float delta) => mouseScrollDelta = new Vector2(0, delta);
-        public static void SetAxis(string axis, float value) => Axes[axis] = value;
 
         internal static void BeginFrame()
         {
@@ -63,12 +60,6 @@ namespace UnityEngine
             if (_mouseMoved) { Axes["Mouse X"] = 0; Axes["Mouse Y"] = 0; }
             _mouseMoved = false;
         }
-
-        public static void ResetAll()
-        {
-            Held.Clear(); Down.Clear(); Up.Clear(); Axes.Clear();
-            mouseScrollDelta = Vector2.zero;
-        }
     }
 
     public static class Debug
@@ -77,11 +68,8 @@ namespace UnityEngine
         public static event Action<string> Logged;
 
         public static void Log(object message) => Write(message?.ToString());
-        public static void Log(object message, Object context) => Write(message?.ToString());
         public static void LogWarning(object message) => Write("Warning: " + message);
-        public static void LogWarning(object message, Object context) => Write("Warning: " + message);
         public static void LogError(object message) => Write("Error: " + message);
-        public static void LogError(object message, Object context) => Write("Error: " + message);
         public static void LogException(Exception e) => Write("Exception: " + e);
 
         private static void Write(string line)
@@ -91,15 +79,11 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { WindowsPlayer, OSXPlayer, LinuxPlayer }
-
     public static class Application
     {
         public static string persistentDataPath => Folder("MDS_PERSISTENT_PATH", "persistent");
         public static string dataPath => Folder("MDS_DATA_PATH", "data");
         public static int targetFrameRate { get; set; } = -1;
-        public static bool isPlaying => true;
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static bool QuitRequested { get; private set; }
         public static event Action quitting;
 
@@ -118,8 +102,6 @@ namespace UnityEngine
             Debug.Log("Application.Quit");
             quitting?.Invoke();
         }
-
-        public static void OpenURL(string url) => Debug.Log("OpenURL " + url);
     }
 
     public struct Resolution
@@ -144,7 +126,6 @@ namespace UnityEngine
             get => (FullScreenMode)PlayerPrefs.GetInt(Mode, (int)FullScreenMode.FullScreenWindow);
             set => PlayerPrefs.SetInt(Mode, (int)value);
         }
-        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
 
         public static Resolution[] resolutions => new[]
         {
@@ -160,8 +141,6 @@ namespace UnityEngine
             fullScreenMode = mode;
             Debug.Log($"Screen.SetResolution {w}x{h} {mode}");
         }
-
-        public static void SetResolution(int w, int h, bool full) => SetResolution(w, h, full ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed);
     }
 
     public static class QualitySettings
@@ -178,15 +157,8 @@ namespace UnityEngine
             _values ??= File.Exists(FilePath)
                 ? JsonConvert.DeserializeObject<Dictionary<string, object>>(File.ReadAllText(FilePath))
                 : new Dictionary<string, object>();
-
-        public static bool HasKey(string key) => Values.ContainsKey(key);
         public static int GetInt(string key, int fallback = 0) => Values.TryGetValue(key, out var v) ? Convert.ToInt32(v) : fallback;
-        public static float GetFloat(string key, float fallback = 0) => Values.TryGetValue(key, out var v) ? Convert.ToSingle(v) : fallback;
-        public static string GetString(string key, string fallback = "") => Values.TryGetValue(key, out var v) ? v.ToString() : fallback;
         public static void SetInt(string key, int value) { Values[key] = value; Save(); }
-        public static void SetFloat(string key, float value) { Values[key] = value; Save(); }
-        public static void SetString(string key, string value) { Values[key] = value; Save(); }
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
         public static void Save() => File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values));
     }
 
@@ -218,8 +190,6 @@ namespace UnityEngine
                 return p;
             }
         }
-
-        public static string ToJson(object obj) => JsonConvert.SerializeObject(obj, Serialization.Settings);
         public static string ToJson(object obj, bool pretty) =>
             JsonConvert.SerializeObject(obj, pretty ? Formatting.Indented : Formatting.None, Serialization.Settings);
         public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json, Serialization.Settings);
@@ -239,7 +209,6 @@ namespace UnityEngine
         public static implicit operator LayerMask(int v) => new LayerMask { value = v };
 
         public static int NameToLayer(string name) => Array.IndexOf(Names, name);
-        public static string LayerToName(int layer) => layer >= 0 && layer < Names.Length ? Names[layer] : "";
 
         public static int GetMask(params string[] names)
         {
@@ -257,11 +226,9 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public class SerializeReference : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class HeaderAttribute : Attribute { public HeaderAttribute(string h) { } }
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float h) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string t) { } }
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class SpaceAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Class)]
-    public class CreateAssetMenuAttribute : Attribute { public string fileName { get; set; } public string menuName { get; set; } public int order { get; set; } }
+    public class CreateAssetMenuAttribute : Attribute { }
 }
 
 namespace UnityEngine.Serialization

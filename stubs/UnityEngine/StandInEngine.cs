@@ -376,12 +376,7 @@ namespace UnityEngine
     {
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime => deltaTime;
-        public static float unscaledTime => time;
-        public static float realtimeSinceStartup => time;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1;
-        public static int frameCount => StandInEngine.FrameCount;
 
         internal static void Advance(float dt)
         {
@@ -418,7 +413,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour Owner;
-        internal IEnumerator Root;
         internal readonly Stack<IEnumerator> Stack = new Stack<IEnumerator>();
         internal Func<bool> Waiting;
         internal bool EndOfFrame;
@@ -431,7 +425,7 @@ namespace UnityEngine
 
         public static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
-            var c = new Coroutine { Owner = owner, Root = routine };
+            var c = new Coroutine { Owner = owner };
             c.Stack.Push(routine);
             Running.Add(c);
             Run(c);
@@ -444,9 +438,6 @@ namespace UnityEngine
             c.Done = true;
             Running.Remove(c);
         }
-
-        public static void Stop(MonoBehaviour owner, IEnumerator routine) =>
-            Running.Where(c => c.Owner == (object)owner && c.Root == routine).ToList().ForEach(Stop);
 
         public static void StopAll(MonoBehaviour owner) =>
             Running.Where(c => ReferenceEquals(c.Owner, owner)).ToList().ForEach(Stop);
@@ -519,7 +510,6 @@ namespace UnityEngine
     {
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
-        public bool allowSceneActivation { get; set; } = true;
         public event Action<AsyncOperation> completed;
         internal void Complete()
         {

@@ -1,7 +1,6 @@
 // Stand-in for Unity's UI: UnityEvents (UnityEngine.Events), Canvas/CanvasGroup and uGUI (UnityEngine.UI):
 // graphics and images keep their values, selectables raise their events on clicks and value changes.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -11,53 +10,21 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
 
-    // A listener set up in the scene (Unity's inspector): a method by name on an object, copied by Instantiate
-    // with the target remapped. Listeners added at run time (AddListener) are not copied.
     [Serializable]
-    public class PersistentCall
-    {
-        public Object target;
-        public string method;
-        public object argument;
-        public bool hasArgument;
-    }
-
-    [Serializable]
-    public abstract class UnityEventBase
-    {
-        private List<PersistentCall> _persistent = new List<PersistentCall>();
-
-        public void AddPersistentListener(Object target, string method) =>
-            _persistent.Add(new PersistentCall { target = target, method = method });
-
-        public void AddPersistentListener(Object target, string method, object argument) =>
-            _persistent.Add(new PersistentCall { target = target, method = method, argument = argument, hasArgument = true });
-
-        protected void InvokePersistent(object arg)
-        {
-            foreach (var c in _persistent.ToList())
-                if (c.target) Messages.Call(c.target, c.method, c.hasArgument ? c.argument : arg);
-        }
-    }
-
-    [Serializable]
-    public class UnityEvent : UnityEventBase
+    public class UnityEvent
     {
         private UnityAction _calls;
         public void AddListener(UnityAction call) => _calls += call;
-        public void RemoveListener(UnityAction call) => _calls -= call;
         public void RemoveAllListeners() => _calls = null;
-        public void Invoke() { InvokePersistent(null); _calls?.Invoke(); }
+        public void Invoke() => _calls?.Invoke();
     }
 
     [Serializable]
-    public class UnityEvent<T0> : UnityEventBase
+    public class UnityEvent<T0>
     {
         private UnityAction<T0> _calls;
         public void AddListener(UnityAction<T0> call) => _calls += call;
-        public void RemoveListener(UnityAction<T0> call) => _calls -= call;
-        public void RemoveAllListeners() => _calls = null;
-        public void Invoke(T0 arg0) { InvokePersistent(arg0); _calls?.Invoke(arg0); }
+        public void Invoke(T0 arg0) => _calls?.Invoke(arg0);
     }
 }
 
@@ -139,17 +106,14 @@ namespace UnityEngine.UI
     {
         [Serializable] public class SliderEvent : UnityEvent<float> { }
         private float _min, _max = 1, _value;
-        private bool _whole;
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
         public float minValue { get => _min; set { _min = value; Set(_value); } }
         public float maxValue { get => _max; set { _max = value; Set(_value); } }
-        public bool wholeNumbers { get => _whole; set { _whole = value; Set(_value); } }
         public float value { get => _value; set => Set(value); }
 
         private void Set(float v)
         {
             v = Mathf.Clamp(v, _min, _max);
-            if (_whole) v = Mathf.Round(v);
             if (v == _value) return;
             _value = v;
             onValueChanged.Invoke(v);

@@ -68,7 +68,7 @@ namespace Saving
         private IEnumerator LoadingGame()
         {
             yield return null;
-            yield return new WaitUntil(() => _workshopItemsFetched || !SteamManager.Initialized);
+            yield return new WaitUntil(() => _workshopItemsFetched || !SteamManager.Initialized || !Steamworks.SteamUser.BLoggedOn());
 
             CurrentSaveSlotSave slotSave = (CurrentSaveSlotSave)ReadSave(typeof(CurrentSaveSlotSave));
 

@@ -11,7 +11,6 @@ namespace Audio
         BlueprintOpening,
         Screenshot,
         CarEngineStart,
-        DogBark,
         CatMeow
     }
 }
