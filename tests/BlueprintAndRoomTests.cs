@@ -31,13 +31,17 @@ namespace Tests
         public void DrawingAClosedRoomAndLeavingTheBlueprintBuildsIt()
         {
             var o = Run(Play, new[] { "ui click Canvas/LeftUIMenu/bluePrintButton", "state" }, Clear,
-                new[] { $"tree {Lines} 1", Loop(2, 2, 3, 2), $"tree {Lines} 1", "key Tab", "state", "room" });
+                new[] { $"tree {Lines} 1", Loop(2, 2, 3, 2), $"tree {Lines} 1", "key Tab", "state", "room", "key Tab", Drag((2, 2), (3, 2), (3, 3), (3, 4)),
+                    $"tree {Lines} 1", "key Tab", "room" });
             Assert.Contains("state BluePrint", o);
             Assert.Equal(0, Count(After(o, "tree " + Lines), "  Line"));
             Assert.Equal(10, Count(After(o, "ui drag"), "Sound: PlacingClip"));
             Assert.Equal(10, Count(After(o, "tree " + Lines, 2), "  Line"));
             Assert.Contains("state Placing", o);
             Assert.Contains("room walls=10 outer=10 inner=0 floor=6 ceiling=6 columns=4", o);
+            // A drag along a drawn line goes on drawing from that line's end.
+            Assert.Equal(12, Count(After(o, "tree " + Lines, 3), "  Line"));
+            Assert.Contains("room walls=12 outer=10 inner=2 floor=6 ceiling=6 columns=4", o);
             Assert.DoesNotContain("Exception", o);
         }
 

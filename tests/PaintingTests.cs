@@ -79,9 +79,12 @@ namespace Tests
         {
             var o = Run(Paper(5), $"mouseon {Wall}1", Show(Wall + 1), Click(Wall + 2), Show(Wall + 1, Wall + 2), Paper(7), ShiftClick(Wall + 3),
                 Floor(3), Click(Tile + 5), Floor(9), Click(Tile + 6), "key Tab", "wait 1", "state", "key Tab", "wait 1", "state",
-                Show(Wall + 2, Wall + 9, "Room/Pivot/Column#1", Tile + 5, Tile + 6, Tile + 4), Undo, Show(Tile + 6), Undo, Undo, Show(Wall + 2, Tile + 5));
-            Assert.Equal(new[] { "Wall5", "Wall1", "Wall5", "Wall7", "Wall7", "Wall7", "Floor3", "Floor9", "Floor1", "Floor1", "Wall5", "Floor1" },
+                Show(Wall + 2, Wall + 9, "Room/Pivot/Column#1", Tile + 5, Tile + 6, Tile + 4), Undo, Show(Tile + 6), Undo, Undo, Show(Wall + 2, Tile + 5),
+                "key Escape", "wait 1", "state", "ui click Canvas/MainMenuUI/playButton", "wait 1", Show(Wall + 2));
+            // Leaving the menu brings back no painting that was saved before an undo.
+            Assert.Equal(new[] { "Wall5", "Wall1", "Wall5", "Wall7", "Wall7", "Wall7", "Floor3", "Floor9", "Floor1", "Floor1", "Wall5", "Floor1", "Wall5" },
                 Paint(o).Select(p => p.Split(' ')[0]));
+            Assert.Contains("state MainMenu", o);
             Assert.Equal(4, Regex.Matches(o, "Sound: PaintingWallsClip").Count);
             Assert.Contains("state BluePrint", o);
             Assert.Matches("state BluePrint[^>]*> key Tab[^>]*> wait 1[^>]*> state\nstate Placing", o);

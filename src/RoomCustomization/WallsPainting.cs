@@ -92,6 +92,7 @@ namespace RoomCustomization
                 
                 _selectedWall = hit.transform.gameObject.GetComponent<BaseWall>();
                 _selectedSurface = surfaceHitInfo.transform;
+                _currentWallSurface = null;
 
                 List<string> wallMaterialsIDs = new List<string>();
                 wallMaterialsIDs.AddRange(_selectedWall.GetWallMaterialIds());
@@ -202,6 +203,11 @@ namespace RoomCustomization
 
         private void PaintWall()
         {
+            if (_selectedWallHasMultipleSurfaces && _currentWallSurface == null)
+            {
+                return;
+            }
+
             AudioManager.instance.PlaySound(AudioClipType.PaintingWalls);
 
             int surfaceIndex = _selectedWallHasMultipleSurfaces ? _currentWallSurface.GetSurfaceMaterialIndex : 0;
@@ -249,6 +255,7 @@ namespace RoomCustomization
         {
             SaveSpecificPainting(state, _columnsPainting, RoomCreationManager.instance.ColumnPos, RoomCreationManager.instance.GetColumn);
             SaveSpecificPainting(state, _wallsPainting, RoomCreationManager.instance.WallsPos, RoomCreationManager.instance.GetWall);
+            _previousState = state;
 
             if (state != GameState.Placing)
             {
@@ -284,8 +291,6 @@ namespace RoomCustomization
                     wall.PainWall(painting.Value.MaterialIDs, painting.Value.MaterialColors, false);
                 }
             }
-            
-            _previousState = state;
         }
 
         private void OnWallsColorChanged()

@@ -78,6 +78,7 @@ namespace BluePrint
             {
                 AddPoint(p, true);
             }
+            _currentPoint = null;
             TryCreateRoom();
             GeneralSystems.GameManager.UpdateGameState(GeneralSystems.GameState.MainMenu);
         }
@@ -92,7 +93,11 @@ namespace BluePrint
                 return;
             }
             Vector2 middlePoint = new((_currentPoint.coords.x + pointToAdd.coords.x) / 2, (_currentPoint.coords.y + pointToAdd.coords.y) / 2);
-            if (_allSpawnedLines.ContainsKey(middlePoint)) return;
+            if (_allSpawnedLines.ContainsKey(middlePoint))
+            {
+                _currentPoint = pointToAdd;
+                return;
+            }
             if (pointToAdd.coords == _currentPoint.coords) return;
             if (Vector2.Distance(pointToAdd.coords, _currentPoint.coords) > MAX_ADDING_DISTANCE) return;
 

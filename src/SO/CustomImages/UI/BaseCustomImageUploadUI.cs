@@ -31,6 +31,8 @@ namespace CustomImagesUpload.UI
         protected Vector2 TextureScale = Vector2.one;
         protected Vector2 TextureOffset = Vector2.zero;
 
+        private Texture2D _selectedTexture;
+
         protected virtual string SaveFolder => Application.persistentDataPath;
 
         private void Awake()
@@ -119,8 +121,10 @@ namespace CustomImagesUpload.UI
 
             var fileData = File.ReadAllBytes(imagePath);
             
+            Destroy(_selectedTexture);
             Texture2D newTexture = new Texture2D(2, 2);
             newTexture.LoadImage(fileData);
+            _selectedTexture = newTexture;
             
             previewMaterial.SetTexture(MainTex, newTexture);
             previewMaterial.SetTextureScale(MainTex, TextureScale);
@@ -140,6 +144,7 @@ namespace CustomImagesUpload.UI
         private void ResetUI()
         {
             previewMaterial.SetTexture(MainTex, null);
+            Destroy(_selectedTexture);
             
             foreach (var previewImage in previewImages)
             {

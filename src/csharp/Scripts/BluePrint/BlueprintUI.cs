@@ -111,7 +111,7 @@ namespace BluePrint
         {
             blueprintOverlay.DOKill();
             blueprintOverlay.DOLocalMove(new Vector3(0, -1000), TWEEN_TIME).OnComplete(() => blueprintCanvas.enabled = false);
-            if (Time.time >= DELAY_BEFORE_ACHIEVEMENT)
+            if (Time.time >= DELAY_BEFORE_ACHIEVEMENT && blueprintCanvas.enabled)
             {
                 OnBlueprintClosed?.Invoke();
             }

@@ -45,15 +45,15 @@ namespace RoomCreation.Walls
             Material newOtherMaterial = new Material(Storage.GetWallMaterial(materialIDs[1]));
 
             
-            _baseTiling1 = newMainMaterial.GetVector(Tiling);
-            _baseTiling2 = newOtherMaterial.GetVector(Tiling);
+            Vector2 baseTiling1 = newMainMaterial.GetVector(Tiling);
+            Vector2 baseTiling2 = newOtherMaterial.GetVector(Tiling);
 
             if (!IsActive)
             {
-                Vector2 newTiling1 = new Vector2(_baseTiling1.x, _baseTiling1.y/ INACTIVE_SCALE_Y);
+                Vector2 newTiling1 = new Vector2(baseTiling1.x, baseTiling1.y/ INACTIVE_SCALE_Y);
                 newMainMaterial.SetVector(Tiling, newTiling1);
 
-                Vector2 newTiling2 = new Vector2(_baseTiling2.x, _baseTiling2.y / INACTIVE_SCALE_Y);
+                Vector2 newTiling2 = new Vector2(baseTiling2.x, baseTiling2.y / INACTIVE_SCALE_Y);
                 newOtherMaterial.SetVector(Tiling, newTiling2);
             }
 

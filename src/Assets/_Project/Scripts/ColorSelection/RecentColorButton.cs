@@ -28,7 +28,7 @@ namespace ColorSelection
 
         public Color GetColor()
         {
-            return button.image.color;
+            return _color;
         }
 
         private void ApplyColor()
