@@ -82,7 +82,8 @@ namespace Tests
                 "key Escape", Pick(15), "mouseat 0.2 0.76 -0.3", "frames 1", "click", "wait 1", "show Room/Pivot/Furniture/TableLamp(Clone)",
                 "show Room/Pivot/Furniture/Table(Clone)", "key Q", "wait 1", "show Room/Pivot/Furniture/TableLamp(Clone)", "show Room/Pivot/Furniture/Table(Clone)",
                 "key E", "wait 1", Pick(14), "mouseat 0 0 1", "frames 1", "show Room/Pivot/Furniture/Picture(Clone)", "mouseat 0 1.2 1.45", "click", "wait 1",
-                "show Room/Pivot/Furniture/Picture(Clone)");
+                "show Room/Pivot/Furniture/Picture(Clone)", Pick(14), "mouseat 0 2 1.55", "frames 2", "show Room/Pivot/Furniture/Picture(Clone)#2",
+                "key Escape", "wait 1", Pick(1), "mouseat 0 0 1.05", "click", "wait 1", Pick(14), "mouseat -0.5 0.8 1.45", "frames 1", "click", "wait 1");
             Assert.Contains("pos=(0.20, 0.01,", Shown(o, "Chair")[0]);
             var lamp = Shown(o, "TableLamp");
             var table = Shown(o, "Table(");
@@ -97,6 +98,10 @@ namespace Tests
             Assert.Equal(new[] { 0, 1.21f, 1.42f }, Pos(picture[1]), Near);
             Assert.DoesNotContain(Red, picture[1]);
             Assert.DoesNotContain("CollisionChecker", picture[1]);
+            // over the wall's top, where no floor is below, the picture stays red however long it hovers
+            Assert.Contains(Red, picture[2]);
+            // by a table's top, which pictures don't stand on, it still drops with the sound
+            Assert.Contains("Sound: PlacingClip", o.Substring(o.LastIndexOf("> click")));
         }
 
         private static bool Near(float a, float b) => System.Math.Abs(a - b) < 0.02f;

@@ -105,9 +105,12 @@ namespace Tests
         [Fact]
         public void ShowerCandleAndCarRunTheirEffectsWhenSwitchedOn()
         {
+            // off, on and off again within the engine's start delay
+            var quick = new[] { "mouseon Room/Pivot/Furniture/Car(Clone)", "click", "frames 1", Switch, "ui exit" };
             var o = Run(new Game(), Play, Place(22, 1, "-0.6 0 1"), Place(10, 1, "-0.8 0 -1.1"), Place(16, 1, "1.6 0 0.2"),
                 Toggle("Shower"), Toggle("Candle"), new[] { "show Room/Pivot/Furniture/Candle(Clone)/Light", "wait 0.5", "show Room/Pivot/Furniture/Candle(Clone)/Light" },
-                Toggle("Car"), new[] { "wait 1", "show Room/Pivot/Furniture/Shower(Clone)/Water", "show Room/Pivot/Furniture/Candle(Clone)", "show Room/Pivot/Furniture/Car(Clone)/Engine" });
+                Toggle("Car"), new[] { "wait 1", "show Room/Pivot/Furniture/Shower(Clone)/Water", "show Room/Pivot/Furniture/Candle(Clone)", "show Room/Pivot/Furniture/Car(Clone)/Engine" },
+                quick, quick, quick, new[] { "wait 2", "show Room/Pivot/Furniture/Car(Clone)/Engine" });
             Assert.Contains("Sound: ShowerClip", After(o, Switch));
             Assert.Contains("AudioSource clip=ShowerClip volume=0.60 playing=True", o);
             var flicker = Regex.Matches(o, @"Candle\(Clone\)/Light: active=True.*\n  Light intensity=(\S+) color=RGBA\(3").Select(m => m.Groups[1].Value).ToArray();
@@ -115,6 +118,7 @@ namespace Tests
             Assert.Contains("Candle1 (Instance) RGBA(1.000, 1.000, 1.000, 1.000) emission", o);
             Assert.Contains("[log] VFX: Exhaust play\n[log] Sound: CarEngineStartClip", After(o, Switch, 3));
             Assert.Contains("AudioSource clip=CarEngineWorkClip volume=0.40", o);
+            Assert.Contains("volume=0.00", After(o, "show Room/Pivot/Furniture/Car(Clone)/Engine", 2));
         }
 
         [Fact]

@@ -121,7 +121,7 @@ namespace Steam.Workshop
             if (startIndex < 0)
                 return false;
             startIndex += substring.Length;
-            return int.TryParse(inputString.Substring(startIndex, 3), out parsedValue);
+            return int.TryParse(inputString.Substring(startIndex, Math.Min(3, inputString.Length - startIndex)), out parsedValue);
         }
     }
 }

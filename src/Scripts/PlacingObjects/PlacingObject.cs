@@ -184,10 +184,12 @@ namespace Placing
                     _currentObjectMask.HasLayer(LayerMask.NameToLayer(WALL_SURFACE_LAYER)))
                 {
                     var currentRayForward = hit.collider.transform.forward;
-                    if (_previousForward == currentRayForward) return;
-                    _previousForward = currentRayForward;
-                    _hoveringObject.transform.forward = -currentRayForward;
-                    _currentPiece.lastForward = currentRayForward;
+                    if (_previousForward != currentRayForward)
+                    {
+                        _previousForward = currentRayForward;
+                        _hoveringObject.transform.forward = -currentRayForward;
+                        _currentPiece.lastForward = currentRayForward;
+                    }
                 }
             }
             else if (Physics.Raycast(mouseRay, out hit, int.MaxValue, noFurnitureMask))
@@ -307,6 +309,10 @@ namespace Placing
                             break;
                         }
                     }
+                }
+                else
+                {
+                    PlayTween(_hoveringObject, _objectRenderer);
                 }
             }
             else
@@ -429,6 +435,7 @@ namespace Placing
 
         public void RemovePlacedObject(GameObject obj)
         {
+            _visited.Clear();
             RemoveChildObjects(obj);
             SpawnedFurniture.Remove(obj);
             if (obj.activeSelf)

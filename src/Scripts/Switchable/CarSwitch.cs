@@ -88,6 +88,7 @@ namespace GeneralSystems.Switchable
 
         private void DisableEngine()
         {
+            StopAllCoroutines();
             StartCoroutine(LerpEngineVolume(0));
         }
 
@@ -99,7 +100,7 @@ namespace GeneralSystems.Switchable
 
         private IEnumerator LerpEngineVolume(float targetVolume)
         {
-            float startVolume = engineSource.volume;
+            float startVolume = _targetVolume;
             float elapsedTime = 0;
 
             while (elapsedTime < ENGINE_FADE_SPEED)

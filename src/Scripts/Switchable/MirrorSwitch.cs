@@ -20,6 +20,7 @@ namespace GeneralSystems.Switchable
         private FurniturePiece _furniturePiece;
         private Material _objectDefaultMaterial;
         private Material _newMaterial;
+        private RenderTexture _renderTexture;
         private Renderer _rend;
         private Camera _cam;
         
@@ -43,11 +44,11 @@ namespace GeneralSystems.Switchable
         private void SetNewRenderTexture()
         {
             _newMaterial = new Material(mirrorMaterial);
-            var aRt = new RenderTexture(TEXTURE_WIDTH, TEXTURE_HEIGHT, 32);
-            aRt.Create();
+            _renderTexture = new RenderTexture(TEXTURE_WIDTH, TEXTURE_HEIGHT, 32);
+            _renderTexture.Create();
 
-            _cam.targetTexture = aRt;
-            _newMaterial.SetTexture(BaseMap, aRt);
+            _cam.targetTexture = _renderTexture;
+            _newMaterial.SetTexture(BaseMap, _renderTexture);
         }
 
         public bool ActiveState { get; set; }
@@ -88,6 +89,12 @@ namespace GeneralSystems.Switchable
                 _cam.Render();
                 yield return _wait;
             }
+        }
+
+        private void OnDestroy()
+        {
+            Destroy(_renderTexture);
+            Destroy(_newMaterial);
         }
     }
 }

@@ -209,6 +209,8 @@ namespace UI
             var height = Mathf.CeilToInt(_workshop.Count / 3f) * 140f;
             view.GetComponent<RectTransform>().sizeDelta = new Vector2(450, height);
 
+            _itemsInRow = (_workshop.Count - 1) % 3;
+            _rowCount = (_workshop.Count - 1) / 3;
             CreateItem(data, view);
         }
 

@@ -311,7 +311,7 @@ namespace Placing
                 duplicatedMaterials[i] = new Material(furniturePiece.materials[i]);
             }
 
-            Vector3 scale = _selectedObject.transform.localScale;
+            Vector3 scale = furniturePiece.transform.localScale;
 
             DeselectObject();
 
