@@ -31,7 +31,10 @@ namespace Tests
                 "scroll 1", "scroll 1", "wait 1", $"show {Vcam}", "down 1", "mouse 960 500", "mouse 960 420", "up 1",
                 $"show {Vcam}/Body", "show Cameras/CameraOrthographic", "key C", "wait 1", $"show {Ortho}", $"show {Vcam}", $"show {Vcam}/Body",
                 "ui click Canvas/modeSwitchButton", "mouse 960 540", "scroll 1", "wait 1",
-                "show Cameras/CameraOrthographic", "show Cameras/CameraPerspective", $"show {Persp}");
+                "show Cameras/CameraOrthographic", "show Cameras/CameraPerspective", $"show {Persp}", "key Tab",
+                "ui click Canvas/BlueprintUI/deleteAllButton", "ui click Canvas/BlueprintUI/confirmationPanel/yesButton", "wait 1",
+                "ui drag " + string.Join(" ", Player.Scenes.RoomLoop(5, 1, 2, 6).Select(p => $"Canvas/BlueprintUI/LineDrawer/Grid/Point_{p.Item1}_{p.Item2}")),
+                "key Tab", "wait 1", "show Cameras/CameraPerspective");
             var pos = Shown(o, Ortho, "pos");
             Near(pos[0][2] + 31 * 5 / 30f, pos[1][2]);
             Near(pos[0][0] + 16 * 5 / 30f, pos[1][0]);
@@ -43,6 +46,7 @@ namespace Tests
             Assert.Contains("Cameras/CameraPerspective: active=True/True", o);
             Assert.Contains("Camera ortho=False size=10.00 fov=23.5", o);
             Assert.Equal(pos[2], Shown(o, Persp, "pos")[0]);
+            Assert.Contains("Camera ortho=False size=10.00 fov=30.0", o);
         }
 
         [Fact]
@@ -124,8 +128,8 @@ namespace Tests
         [Fact]
         public void OpeningTheMenuOffsetsTheCameraAndTurnsTheRoomClosingStopsAndResets()
         {
-            var o = Run($"show {Ortho}", "key Escape", "wait 1", $"show {Ortho}", "wait 5", $"show {Pivot}", Play, "wait 1", "mouse 960 540",
-                $"show {Ortho}", $"show {Pivot}", "wait 5", $"show {Pivot}");
+            var o = Run("room", $"show {Ortho}", "key Escape", "wait 1", $"show {Ortho}", "wait 5", $"show {Pivot}", "wait 66", "room", Play, "wait 1",
+                "mouse 960 540", $"show {Ortho}", $"show {Pivot}", "wait 5", $"show {Pivot}");
             var pos = Shown(o, Ortho, "pos");
             Near(pos[0][0] - 0.7f, pos[1][0]);
             Near(pos[0][2] - 0.7f, pos[1][2]);
@@ -133,6 +137,8 @@ namespace Tests
             var angles = Angles(o);
             Assert.InRange(angles[0], 20, 35);
             Assert.Equal(new[] { 0, 0 }, angles.Skip(1));
+            var hidden = Regex.Matches(o, "hidden walls: (.*)").Select(m => m.Groups[1].Value).ToArray();
+            Assert.Equal(hidden[0], hidden[1]);
         }
     }
 }

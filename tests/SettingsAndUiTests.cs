@@ -73,13 +73,17 @@ namespace Tests
                 $"show {Tips}cameraTip/Text", "show Canvas/RoomsSelectionManager/Slot1/LastModified", "show Canvas/CustomWeatherLocalization/header",
                 "show Canvas/NewsLocalization/demoText" };
             var o = Run(game, new[] { $"ui click {General}nextLanguage", "frames 2" }.Concat(labels)
-                .Concat(Enumerable.Repeat($"ui click {General}nextLanguage", 6)).Append("frames 2").Concat(labels).ToArray());
+                .Concat(Enumerable.Repeat($"ui click {General}nextLanguage", 6)).Append("frames 2").Concat(labels)
+                .Concat(new[] { $"ui click {General}nextLanguage", "frames 2", "show Canvas/TipsLocalization/interactionUndo",
+                    "show Canvas/TipsLocalization/interactionRedo", $"ui click {General}previousLanguage" }).ToArray());
             foreach (var text in new[] { "Deutsch", "Spielen", "Steuerung", "KAMERABEWEGUNG", "Letzte Änderung:", "Benutzerdefiniertes Wetter",
                          "Unterstützen Sie uns, indem Sie unser NEUES SPIEL auf den Wunschzettel setzen!",
                          "日本語", "プレー", "制御 " })
                 Assert.Contains($"text=\"{text}\"", o);
             Assert.Contains("size=(162.00, 100.00)", Shown(o, Tabs + "Controls/Text"));
             Assert.Contains("size=(54.00, 100.00)", Shown(o, Tabs + "Controls/Text", 1));
+            Assert.Contains("text=\"aby COFNĄĆ\"", Shown(o, "Canvas/TipsLocalization/interactionUndo"));
+            Assert.Contains("text=\"POWTÓRZYĆ\"", Shown(o, "Canvas/TipsLocalization/interactionRedo"));
             var again = Run(game, labels);
             Assert.Contains("text=\"日本語\"", again);
             Assert.Contains("text=\"プレー\"", again);

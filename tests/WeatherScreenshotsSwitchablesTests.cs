@@ -58,9 +58,9 @@ namespace Tests
                 Type("3"), Type("99"), "show Room/sunLight", Type("3"), Type("abc"), "show Room/sunLight", $"toggle {Panel}rain on", $"toggle {Panel}snow on", $"show {Panel}rain",
                 $"slider {Panel}sunTemperatureSlider 9000", $"ui click {Panel}postProcessingButton", $"ui click {Panel}buttonSunLightColor",
                 "slider Canvas/ColorSelectionManager/ColorPicker/greenSlider 0.2", "wait 1" }, Lights);
-            Assert.Equal(new[] { "2.50", "5.00", "5.00", "3.00", "3.00" }, Regex.Matches(o, @"sunLight: .*\n  Light intensity=(\S+)").Select(m => m.Groups[1].Value));
+            Assert.Equal(new[] { "2.50", "0.00", "5.00", "3.00", "3.00" }, Regex.Matches(o, @"sunLight: .*\n  Light intensity=(\S+)").Select(m => m.Groups[1].Value));
             Assert.Contains("color=RGBA(1.000, 0.200, 0.880, 1.000) temperature=9000", o);
-            Assert.Contains("error: The input string 'abc' was not in a correct format.", o);
+            Assert.DoesNotContain("error:", o);
             Assert.Contains("isOn=False", After(o, $"show {Panel}rain"));
             Assert.Equal("3.00/9000 6.00/4000 RainProfile View0Rain", States(o).Last());
             var restarted = Run(game, new[] { "wait 3", ShowPanel, $"show {Panel}snow", $"show {Panel}inputSunIntensity/inputField" }, Lights);

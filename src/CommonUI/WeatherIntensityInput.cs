@@ -27,11 +27,11 @@ namespace Weather
             {
                 if (value < minValue || value > maxValue)
                 {
-                    value = maxValue;
+                    value = Mathf.Clamp(value, minValue, maxValue);
                 }
 
                 _intensityValue = value;
-                slider.value = value;
+                slider.SetValueWithoutNotify(value);
                 inputField.text = _intensityValue.ToString("f");
                 OnValueChanged?.Invoke(value);
             }
@@ -56,7 +56,11 @@ namespace Weather
         private void UpdateAmount(string newValue)
         {
             if (string.IsNullOrEmpty(newValue)) return;
-            var newValueFloat = float.Parse(newValue);
+            if (!float.TryParse(newValue, out var newValueFloat))
+            {
+                inputField.text = _intensityValue.ToString("f");
+                return;
+            }
             if (IntensityValue == newValueFloat) return;
             IntensityValue = newValueFloat;
         }

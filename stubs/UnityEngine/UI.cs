@@ -110,6 +110,7 @@ namespace UnityEngine.UI
         public float minValue { get => _min; set { _min = value; Set(_value); } }
         public float maxValue { get => _max; set { _max = value; Set(_value); } }
         public float value { get => _value; set => Set(value); }
+        public void SetValueWithoutNotify(float v) => _value = Mathf.Clamp(v, _min, _max);
 
         private void Set(float v)
         {

@@ -112,7 +112,7 @@ namespace GeneralSystems
 
                 yield return new WaitForSeconds(AUTOROTATE_TIME);
                 
-                var newAngle = currentAngle == 270 ? 0 : currentAngle + ROOM_ROTATION_ANGLE;
+                var newAngle = (Mathf.Round(currentAngle / ROOM_ROTATION_ANGLE) + 1) * ROOM_ROTATION_ANGLE % 360;
                 OnRoomRotated?.Invoke((int)newAngle);
 
                 yield return new WaitForSeconds(AUTOROTATE_TIME);

@@ -241,8 +241,9 @@ namespace CameraSystems
                 _previousMousePosition = Input.mousePosition;
                 return;
             }
-            if (Input.GetAxis("Mouse X") > HORIZONTAL_MOVE_THRESHOLD)
+            if (Mathf.Abs(Input.GetAxis("Mouse X")) > HORIZONTAL_MOVE_THRESHOLD)
             {
+                _previousMousePosition = Input.mousePosition;
                 return;
             }
             Vector3 moveVector = Input.mousePosition - _previousMousePosition;
@@ -287,7 +288,7 @@ namespace CameraSystems
             Bounds bounds = default;
             bounds.min = _minPoint;
             bounds.max = _maxPoint;
-            float roomSize = Mathf.Max(bounds.size.x, bounds.size.y) * 5f;
+            float roomSize = Mathf.Max(bounds.size.x, bounds.size.z) * 5f;
             roomSize = Mathf.Max(MIN_FOV_SIZE, roomSize);
             CenterCamera();
             SetCameraBounds();

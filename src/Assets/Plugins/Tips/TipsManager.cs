@@ -106,8 +106,9 @@ namespace UI.Tips
         {
             yield return new WaitForSeconds(TIP_DURATION);
             _currentTip.transform.DOKill();
-            _currentTip.transform.localScale = Vector3.zero;
-            _currentTip.transform.DOScale(Vector3.zero, TWEEN_TIME).OnComplete(() => { _currentTip.SetActive(false); });
+            _currentTip.transform.localScale = Vector3.one * OPENED_SCALE;
+            var closingTip = _currentTip;
+            _currentTip.transform.DOScale(Vector3.zero, TWEEN_TIME).OnComplete(() => { closingTip.SetActive(false); });
         }
 
         private void ShowTipOnStateChanged(GameState state)

@@ -348,6 +348,7 @@ namespace UI.MainMenu
             ShowNewsPanel(newUpdatePanel);
             ShowNewsPanel(demoPanel);
             
+            dlcPanel.DOKill();
             dlcPanel.DOMoveY(DlcOpenHeight, DlcOpenTime).SetEase(Ease.OutBounce);
         }
 
@@ -387,6 +388,7 @@ namespace UI.MainMenu
         {
             GameManager.OnGameStateChanged -= OpenMenuOnGameStateChanged;
             SaveManager.OnSaveSlotChanged -= CloseRoomSelection;
+            RoomsSelectionManager.OnScreenShotUpdated -= ChangeStateToMainMenuAfterScreenshot;
         }
     }
 }

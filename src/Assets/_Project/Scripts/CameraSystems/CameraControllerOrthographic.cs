@@ -175,7 +175,11 @@ namespace CameraSystems
                 return;
             }
             
-            if (Input.GetAxis("Mouse X") > HORIZONTAL_MOVE_THRESHOLD) return;
+            if (Mathf.Abs(Input.GetAxis("Mouse X")) > HORIZONTAL_MOVE_THRESHOLD)
+            {
+                _previousMousePosition = Input.mousePosition;
+                return;
+            }
             
             Vector3 deltaMousePosition = Input.mousePosition - _previousMousePosition;
             
