@@ -12,8 +12,7 @@ namespace UI.ThemeSwitch
         public enum Theme
         {
             DefaultMode = 0,
-            DarkMode = 1,
-            LightMode = DefaultMode
+            DarkMode = 1
         }
 
         public static event Action<Theme> OnThemeSwitched;
@@ -38,7 +37,7 @@ namespace UI.ThemeSwitch
 
         private void SetButtonStateOnGameLoaded()
         {
-            _switchButton.transform.eulerAngles = (int)CurrentTheme == 0 ? new Vector3(0, 0, 180f) : Vector3.zero;
+            _switchButton.transform.eulerAngles = CurrentTheme == Theme.DefaultMode ? new Vector3(0, 0, 180f) : Vector3.zero;
         }
 
         private void SwitchTheme()
@@ -47,8 +46,8 @@ namespace UI.ThemeSwitch
             OnThemeSwitched?.Invoke(CurrentTheme);
 
             _switchButton.transform.DOComplete();
-            var euelarAngles = _switchButton.transform.eulerAngles;
-            _switchButton.transform.DORotate(euelarAngles + new Vector3(0, 0, 180f), TWEEN_DURATION,
+            var eulerAngles = _switchButton.transform.eulerAngles;
+            _switchButton.transform.DORotate(eulerAngles + new Vector3(0, 0, 180f), TWEEN_DURATION,
                 RotateMode.Fast).SetEase(Ease.OutElastic);
         }
 

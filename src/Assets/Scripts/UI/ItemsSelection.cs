@@ -117,7 +117,7 @@ namespace UI
             
             foreach (Button button in buttons)
             {
-                button.image.color = _currentTheme == ThemeSwitchButton.Theme.LightMode ? normalButtonColor : darkNormalButtonColor;
+                button.image.color = _currentTheme == ThemeSwitchButton.Theme.DefaultMode ? normalButtonColor : darkNormalButtonColor;
             }
         }
 
@@ -138,7 +138,7 @@ namespace UI
                 return;
             }
             
-            if (_currentTheme == ThemeSwitchButton.Theme.LightMode)
+            if (_currentTheme == ThemeSwitchButton.Theme.DefaultMode)
             {
                 currentButton.image.color = currentButton.image.color == normalButtonColor ? activeButtonColor : normalButtonColor;
             }
@@ -151,7 +151,7 @@ namespace UI
             
             foreach (Button button in otherButtons)
             {
-                button.image.color = _currentTheme == ThemeSwitchButton.Theme.LightMode ? normalButtonColor : darkNormalButtonColor;
+                button.image.color = _currentTheme == ThemeSwitchButton.Theme.DefaultMode ? normalButtonColor : darkNormalButtonColor;
             }
         }
 

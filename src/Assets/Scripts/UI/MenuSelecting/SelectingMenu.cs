@@ -113,7 +113,7 @@ namespace UI.MenuSelecting
 
             if (furniturePiece != null)
             {
-                if (_currentTheme == 0)
+                if (_currentTheme == ThemeSwitchButton.Theme.DefaultMode)
                 {
                     collisionButton.image.sprite = furniturePiece.collisionActive ? collisionActive : collisionDisabled;
                 }
@@ -125,7 +125,7 @@ namespace UI.MenuSelecting
             
             if (switchableComponent != null)
             {
-                if (_currentTheme == 0)
+                if (_currentTheme == ThemeSwitchButton.Theme.DefaultMode)
                 {
                     switchButton.image.sprite = switchableComponent.ActiveState ? disabledSwitch : activeSwitch;
                 }
@@ -162,7 +162,7 @@ namespace UI.MenuSelecting
                 muteButton.onClick.RemoveAllListeners();
                 muteButton.onClick.AddListener(sound.ToggleMute);
                 muteButton.onClick.AddListener(ToggleMuteIcon);
-                if (_currentTheme == 0)
+                if (_currentTheme == ThemeSwitchButton.Theme.DefaultMode)
                 {
                     muteButton.image.sprite = sound.isMuted ? muted : unMuted;   
                 }
@@ -199,7 +199,7 @@ namespace UI.MenuSelecting
         private void SwitchObjectState(ISwitchable switchable)
         {
             switchable.SwitchActiveState();
-            if (_currentTheme == 0)
+            if (_currentTheme == ThemeSwitchButton.Theme.DefaultMode)
             {
                 switchButton.image.sprite = switchable.ActiveState ? disabledSwitch : activeSwitch;
             }
@@ -259,7 +259,7 @@ namespace UI.MenuSelecting
 
         private void ToggleMuteIcon()
         {
-            if (_currentTheme == 0)
+            if (_currentTheme == ThemeSwitchButton.Theme.DefaultMode)
             {
                 muteButton.image.sprite = muteButton.image.sprite == muted ? unMuted : muted;
             }
@@ -270,7 +270,7 @@ namespace UI.MenuSelecting
         }
         public void ToggleCollisionIcon()
         {
-            if (_currentTheme == 0)
+            if (_currentTheme == ThemeSwitchButton.Theme.DefaultMode)
             {
                 collisionButton.image.sprite = collisionButton.image.sprite == collisionDisabled ? collisionActive : collisionDisabled;
             }
