@@ -8,8 +8,6 @@ namespace GeneralSystems
         BluePrint,
         Screenshotting,
         Playing,
-        Hide,
-        Normal = BluePrint,
-        BuildingMenu = MainMenu
+        Hide
     }
 }

@@ -245,7 +245,7 @@ namespace RoomCreation
 
         private void ResetObjects(GameState state)
         {
-            if (state != GameState.Normal) return;
+            if (state != GameState.BluePrint) return;
 
             ResetObjectsGroup(_wallGroups);
             ResetObjectsGroup(_columnsGroups);

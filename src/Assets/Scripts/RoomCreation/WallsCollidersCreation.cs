@@ -56,7 +56,7 @@ namespace RoomCreation
 
         private void ResetWallsColliders(GameState state)
         {
-            if (state != GameState.Normal) return;
+            if (state != GameState.BluePrint) return;
             
             ResetColliders();
         }

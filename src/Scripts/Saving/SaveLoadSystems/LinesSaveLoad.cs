@@ -45,7 +45,7 @@ namespace Saving.SaveLoadSystems
                 _spawnedLines.Add(position, newLine);
             }
             
-            GameManager.UpdateGameState(LineDrawer.instance.TryCreateRoom() ? GameState.BuildingMenu : GameState.BluePrint);
+            GameManager.UpdateGameState(LineDrawer.instance.TryCreateRoom() ? GameState.MainMenu : GameState.BluePrint);
         }
 
         public object Save()
