@@ -50,7 +50,7 @@ namespace GeneralSystems
             GameManager.OnGameStateChanged += StopRotateOnBluePrint;
             MainMenuUI.OnMenuOpened += StartAutoRotate;
             MainMenuUI.OnMenuClosed += StopAutoRotate;
-            SaveManager.OnSave += Test;
+            SaveManager.OnSave += StopRotationOnSave;
             SaveManager.OnLoadingStarted += StopAutoRotate;
             SaveManager.OnSaveSlotChanged += BlockAutoRotate;
             FurnitureSaveLoad.OnFurnitureLoaded += UnblockAutoRotate;
@@ -131,7 +131,7 @@ namespace GeneralSystems
             canRotate = true;
         }
 
-        private void Test()
+        private void StopRotationOnSave()
         {
             StopAllCoroutines();
             defaultParent.transform.DOComplete();
@@ -222,7 +222,7 @@ namespace GeneralSystems
             GameManager.OnGameStateChanged -= StopRotateOnBluePrint;
             MainMenuUI.OnMenuOpened -= StartAutoRotate;
             MainMenuUI.OnMenuClosed -= StopAutoRotate;
-            SaveManager.OnSave -= Test;
+            SaveManager.OnSave -= StopRotationOnSave;
             SaveManager.OnLoadingStarted -= StopAutoRotate;
             SaveManager.OnSaveSlotChanged -= BlockAutoRotate;
             FurnitureSaveLoad.OnFurnitureLoaded -= UnblockAutoRotate;

@@ -5,7 +5,7 @@ namespace UI
 {
     public class WindowViewsHolder : MonoBehaviour
     {
-        private const int LAST_DOOR_ID = 4;
+        private const int LAST_VIEW_ID = 4;
         [SerializeField] private GameObject windowsViewsView;
         [SerializeField] private GameObject menuItemWindowView;
 
@@ -16,13 +16,13 @@ namespace UI
 
         private void InitializeView()
         {
-            var height = Mathf.CeilToInt((LAST_DOOR_ID + 1) / 3f) * 140f;
+            var height = Mathf.CeilToInt((LAST_VIEW_ID + 1) / 3f) * 140f;
             windowsViewsView.GetComponent<RectTransform>().sizeDelta = new Vector2(450, height);
 
             var itemsInRow = 0;
             var rowCount = 0;
 
-            for (var i = 0; i <= LAST_DOOR_ID; i++)
+            for (var i = 0; i <= LAST_VIEW_ID; i++)
             {
                 var item = ObjectPlacer.Instance.GetObject(menuItemWindowView, Vector3.zero, Vector3.zero,
                         windowsViewsView.transform)

@@ -90,11 +90,11 @@ namespace UI.Tips
             
             _currentTip.transform.localScale = Vector3.zero;
             _currentTip.transform.DOScale(OPENED_SCALE, TWEEN_TIME);
-            StartCoroutine(Test());
+            StartCoroutine(RefreshTipLayout());
             StartCoroutine(RemoveCurrentTip());
         }
 
-        private IEnumerator Test()
+        private IEnumerator RefreshTipLayout()
         {
             _currentTip.gameObject.GetComponentInChildren<ContentSizeFitter>().enabled = false;
             yield return null;

@@ -220,15 +220,15 @@ namespace CameraSystems
             bounds.min = _minPoint;
             bounds.max = _maxPoint;
             
-            float val = Mathf.Max(bounds.size.x, bounds.size.z) * 0.5f;
-            val = Mathf.Max(MIN_ORTHO_SIZE, val);
+            float orthoSize = Mathf.Max(bounds.size.x, bounds.size.z) * 0.5f;
+            orthoSize = Mathf.Max(MIN_ORTHO_SIZE, orthoSize);
             
             CenterCamera();
             SetCameraBounds();
 
-            maxZoom = val;
-            _targetOrthoSize = val;
-            virtualCamera.m_Lens.OrthographicSize = val;
+            maxZoom = orthoSize;
+            _targetOrthoSize = orthoSize;
+            virtualCamera.m_Lens.OrthographicSize = orthoSize;
         }
 
         private void SetCameraBounds()

@@ -81,7 +81,7 @@ namespace CameraSystems
 
         private void Awake()
         {
-            RoomCreation.RoomCreationManager.OnRoomGenerated += CalculateOrthoSize;
+            RoomCreation.RoomCreationManager.OnRoomGenerated += CalculateFieldOfView;
             MainMenuUI.OnMenuOpened += CenterCamera;
             _cinemachineTransposer = virtualCamera.GetCinemachineComponent<CinemachineTransposer>();
         }
@@ -280,7 +280,7 @@ namespace CameraSystems
             OnCameraTopStateChanged?.Invoke(false);
         }
 
-        private void CalculateOrthoSize(Vector2 minPoint, Vector2 maxPoint, bool sameSize)
+        private void CalculateFieldOfView(Vector2 minPoint, Vector2 maxPoint, bool sameSize)
         {
             transform.position = defaultParent.position;
             _minPoint = new Vector3(minPoint.x, 0, minPoint.y);
@@ -339,7 +339,7 @@ namespace CameraSystems
 
         private void OnDestroy()
         {
-            RoomCreation.RoomCreationManager.OnRoomGenerated -= CalculateOrthoSize;
+            RoomCreation.RoomCreationManager.OnRoomGenerated -= CalculateFieldOfView;
             MainMenuUI.OnMenuOpened -= CenterCamera;
         }
     }
