@@ -82,7 +82,6 @@ namespace Weather
         public static event System.Action<WeatherType> OnPostProcessingChanged;
         #endregion POSTPROCESSING
 
-        #region DONE
         public Color GetGodRaysColor => _newGodRaysColor.color;
         public Color GetSunColor => _newSunColor.color;
         public Color GetRoomColor => _newRoomColor.color;
@@ -133,7 +132,7 @@ namespace Weather
             postProcessingButton.onClick.AddListener(() =>
             {
                 var current = PostProcessingType;
-                PostProcessingType = (WeatherType)(current + 1);
+                PostProcessingType = current + 1;
                 ChangePostProcessing(current);
             });
         }
@@ -174,7 +173,6 @@ namespace Weather
             roomTemperatureSlider.value = save.roomTemperature;
             inputGodRays.IntensityValue = save.alphaGodRays;
         }
-        #endregion
 
         private void Update()
         {
