@@ -191,8 +191,8 @@ namespace UI
         private void InitializeView(List<PlaceableObjectsData> collection, GameObject view)
         {
             if (collection.Count == 0) return;
-            var height = Mathf.CeilToInt(collection.Count / 3f) * 140f;
-            view.GetComponent<RectTransform>().sizeDelta = new Vector2(450, height);
+            var height = Mathf.CeilToInt(collection.Count / ItemsSelection.ITEMS_IN_ROW) * ItemsSelection.ITEM_OFFSET;
+            view.GetComponent<RectTransform>().sizeDelta = new Vector2(ItemsSelection.VIEW_WIDTH, height);
 
             foreach (var data in collection)
                 CreateItem(data, view);
@@ -206,8 +206,8 @@ namespace UI
         {
             _workshop.Add(data);
             var view = furnitureViews[furnitureViews.Count - 1];
-            var height = Mathf.CeilToInt(_workshop.Count / 3f) * 140f;
-            view.GetComponent<RectTransform>().sizeDelta = new Vector2(450, height);
+            var height = Mathf.CeilToInt(_workshop.Count / ItemsSelection.ITEMS_IN_ROW) * ItemsSelection.ITEM_OFFSET;
+            view.GetComponent<RectTransform>().sizeDelta = new Vector2(ItemsSelection.VIEW_WIDTH, height);
 
             _itemsInRow = (_workshop.Count - 1) % 3;
             _rowCount = (_workshop.Count - 1) / 3;
@@ -218,7 +218,7 @@ namespace UI
         {
             var item = ObjectPlacer.Instance.GetObject(menuItemFurniture, Vector3.zero, Vector3.zero, view.transform)
                 .GetComponent<MenuItemFurniture>();
-            item.Initialize(data.objectName, new Vector2(-140f + 140f * _itemsInRow, -_rowCount * 140f));
+            item.Initialize(data.objectName, new Vector2(-ItemsSelection.ITEM_OFFSET + ItemsSelection.ITEM_OFFSET * _itemsInRow, -_rowCount * ItemsSelection.ITEM_OFFSET));
             _itemsInRow++;
 
             if (_itemsInRow != 3) return;

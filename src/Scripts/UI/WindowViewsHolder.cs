@@ -16,8 +16,8 @@ namespace UI
 
         private void InitializeView()
         {
-            var height = Mathf.CeilToInt((LAST_VIEW_ID + 1) / 3f) * 140f;
-            windowsViewsView.GetComponent<RectTransform>().sizeDelta = new Vector2(450, height);
+            var height = Mathf.CeilToInt((LAST_VIEW_ID + 1) / ItemsSelection.ITEMS_IN_ROW) * ItemsSelection.ITEM_OFFSET;
+            windowsViewsView.GetComponent<RectTransform>().sizeDelta = new Vector2(ItemsSelection.VIEW_WIDTH, height);
 
             var itemsInRow = 0;
             var rowCount = 0;
@@ -27,7 +27,7 @@ namespace UI
                 var item = ObjectPlacer.Instance.GetObject(menuItemWindowView, Vector3.zero, Vector3.zero,
                         windowsViewsView.transform)
                     .GetComponent<MenuItemWindowView>();
-                item.Initialize(i, new Vector2(-140f + 140f * itemsInRow, -rowCount * 140f));
+                item.Initialize(i, new Vector2(-ItemsSelection.ITEM_OFFSET + ItemsSelection.ITEM_OFFSET * itemsInRow, -rowCount * ItemsSelection.ITEM_OFFSET));
                 itemsInRow++;
 
                 if (itemsInRow != 3) continue;
