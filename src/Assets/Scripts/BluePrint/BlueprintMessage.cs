@@ -3,9 +3,7 @@ namespace BluePrint
     public enum BlueprintMessage
     {
         ShapeIsNotClosed,
-        AreaIsTooBig,
-        PolygonIsTooHard,
-        NotClosedShape = ShapeIsNotClosed,
-        TooSmallRoom = AreaIsTooBig
+        TooSmallRoom,
+        PolygonIsTooHard
     }
 }

@@ -146,7 +146,7 @@ namespace BluePrint
             FillUsedPoints(_innerUsedPoints, _innerLines.Values.ToList());
             if (!IsContinuousShape())
             {
-                blueprintMessageLogger.Show(BlueprintMessage.NotClosedShape);
+                blueprintMessageLogger.Show(BlueprintMessage.ShapeIsNotClosed);
                 return false;
             }
             GetShapeCornerPoints();

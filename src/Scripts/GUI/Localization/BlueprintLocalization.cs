@@ -25,7 +25,7 @@ namespace Localization
                 }
             },
             {
-                BluePrint.BlueprintMessage.AreaIsTooBig, new Dictionary<Language, string>
+                BluePrint.BlueprintMessage.TooSmallRoom, new Dictionary<Language, string>
                 {
                     {Language.English, "Room should be at least 2x2"},
                     {Language.German, "Raum sollte mindestens 2x2 sein"},
