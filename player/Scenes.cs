@@ -213,7 +213,7 @@ namespace Player
                 g.AddComponent<Image>();
                 Set(g.AddComponent<Line>(), "rectTransform", g.transform);
             }, true);
-            Prefab("WallNormal", g => Wall<OuterWall>(g, WallType.Normal, 2));
+            Prefab("WallNormal", g => Wall<OuterWall>(g, WallType.Outer, 2));
             Prefab("WallInner", g => Wall<InnerWall>(g, WallType.Inner, 3));
             FloorPrefab = Prefab("FloorTile", g => Mesh(g, "Floor", new Vector3(1, 0.02f, 1), 2).AddComponent<RoomCreation.Floor.DefaultFloor>());
             CeilingPrefab = Prefab("CeilingTile", g => Mesh(g, "Ceiling", new Vector3(1, 0.02f, 1)));

@@ -2,8 +2,7 @@ namespace RoomCreation
 {
     public enum WallType
     {
-        Normal,
-        Inner,
-        Outer = Normal
+        Outer,
+        Inner
     }
 }

@@ -45,7 +45,7 @@ namespace Furniture
 
         private void FixedUpdate()
         {
-            bool isMainWall = !_window.isHidden && !_furniturePiece.isHovering && _hoveringWall != null && _hoveringWall.wallType == WallType.Normal;
+            bool isMainWall = !_window.isHidden && !_furniturePiece.isHovering && _hoveringWall != null && _hoveringWall.wallType == WallType.Outer;
             ps.gameObject.SetActive(isMainWall);
             if (WeatherController.CurrentWeather == WeatherType.Custom)
             {

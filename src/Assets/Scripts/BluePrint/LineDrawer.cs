@@ -190,7 +190,7 @@ namespace BluePrint
                 Line currentLine = key.Value;
                 if (_outerLines.ContainsKey(key.Key))
                 {
-                    currentLine.wallType = WallType.Normal;
+                    currentLine.wallType = WallType.Outer;
                     continue;
                 }
                 _innerLines.Add(key.Key, currentLine);
