@@ -236,7 +236,7 @@ namespace RoomCustomization
                     BaseFloor floor = getFloorFunc(painting.Key);
                     if (floor == null) continue;
                     
-                    floor.PainFloor(painting.Value.MaterialIDs, painting.Value.MaterialColors);
+                    floor.PaintFloor(painting.Value.MaterialIDs, painting.Value.MaterialColors);
                 }
             }
             

@@ -288,7 +288,7 @@ namespace RoomCustomization
                     BaseWall wall = getWallFunc(painting.Key);
                     if (wall == null) continue;
                     
-                    wall.PainWall(painting.Value.MaterialIDs, painting.Value.MaterialColors, false);
+                    wall.PaintWall(painting.Value.MaterialIDs, painting.Value.MaterialColors, false);
                 }
             }
         }

@@ -33,7 +33,7 @@ namespace ColorSelection
         public static event Action OnColorCommandInvoked;
         
         private Material _bufferMaterial;
-        private bool _creteCommand;
+        private bool _createCommand;
         private Coroutine _commandCoroutine;
         private Color _startColor;
         private ColorChangeCommand _colorChangeCommand;
@@ -50,7 +50,7 @@ namespace ColorSelection
             TurnOnColorPicker();
             
             _bufferMaterial = material;
-            _creteCommand = createCommand;
+            _createCommand = createCommand;
             _startColor = _bufferMaterial.color;
 
             if (_colorChangeCommand != null)
@@ -111,7 +111,7 @@ namespace ColorSelection
             }
             else
             {
-                if (_creteCommand)
+                if (_createCommand)
                 {
                     _colorChangeCommand = new ColorChangeCommand(_startColor, _bufferMaterial);
                 }
@@ -151,7 +151,7 @@ namespace ColorSelection
                 yield break;
             }
             
-            if (_creteCommand)
+            if (_createCommand)
             {
                 CommandInvoker.ExecuteCommand(_colorChangeCommand, true);    
             }

@@ -63,7 +63,7 @@ namespace GeneralSystems.Commands
                     if (floor == null) continue;
                 }
 
-                floor.PainFloor(element.Value.MaterialIDs, element.Value.MaterialColors);
+                floor.PaintFloor(element.Value.MaterialIDs, element.Value.MaterialColors);
             }
         }
 

@@ -83,7 +83,7 @@ namespace GeneralSystems.Commands
                     if (wall == null) continue;
                 }
 
-                wall.PainWall(element.Value.MaterialIDs, element.Value.MaterialColors, true);
+                wall.PaintWall(element.Value.MaterialIDs, element.Value.MaterialColors, true);
             }
         }
 

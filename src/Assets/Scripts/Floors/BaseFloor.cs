@@ -27,7 +27,7 @@ namespace RoomCreation.Floor
         {
         }
 
-        public virtual void PainFloor(List<string> materialIDs, List<Color> colors){}
+        public virtual void PaintFloor(List<string> materialIDs, List<Color> colors){}
 
         public virtual List<Color> GetFloorMaterialColors()
         {

@@ -32,7 +32,7 @@ namespace RoomCreation.Floor
             rend.materials = BufferWallMaterials;
         }
         
-        public override void PainFloor(List<string> materialIDs, List<Color> colors)
+        public override void PaintFloor(List<string> materialIDs, List<Color> colors)
         {
             if (materialIDs.Count != currentMaterials.Count)
             {

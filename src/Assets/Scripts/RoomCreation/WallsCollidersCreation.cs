@@ -36,16 +36,16 @@ namespace RoomCreation
 
         public void CreateWallsColliders(List<GameObject> walls, List<GameObject> columns, List<GameObject> innerWalls, List<GameObject> innerColumns)
         {
-            CreateCollides(walls, wallCollider);
-            CreateCollides(columns, columnCollider);
+            CreateColliders(walls, wallCollider);
+            CreateColliders(columns, columnCollider);
             
-            CreateCollides(innerWalls, innerWallCollider);
-            CreateCollides(innerColumns, innerColumnCollider);
+            CreateColliders(innerWalls, innerWallCollider);
+            CreateColliders(innerColumns, innerColumnCollider);
             
             OnWallsCollidersGenerated?.Invoke();
         }
 
-        private void CreateCollides(List<GameObject> collection, GameObject colliderPrefab)
+        private void CreateColliders(List<GameObject> collection, GameObject colliderPrefab)
         {
             foreach (var col in collection.Select(wall => ObjectPlacer.Instance.GetObject(colliderPrefab,
                          wall.transform.position, wall.transform.rotation.eulerAngles, defaultParent)))

@@ -27,10 +27,10 @@ namespace RoomCreation
 
         private void Awake()
         {
-            RoomCreationManager.OnRoomGenerated += Test;
+            RoomCreationManager.OnRoomGenerated += ClearWindowsOnRoomResize;
         }
 
-        private void Test(Vector2 minPoint, Vector2 maxPoint, bool roomSizeNotChanged)
+        private void ClearWindowsOnRoomResize(Vector2 minPoint, Vector2 maxPoint, bool roomSizeNotChanged)
         {
             if (roomSizeNotChanged) return;
 
@@ -145,7 +145,7 @@ namespace RoomCreation
 
         private void OnDestroy()
         {
-            RoomCreationManager.OnRoomGenerated -= Test;
+            RoomCreationManager.OnRoomGenerated -= ClearWindowsOnRoomResize;
         }
     }
 }

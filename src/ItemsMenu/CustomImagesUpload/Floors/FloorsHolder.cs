@@ -28,7 +28,7 @@ namespace UI.ItemHolders
 
         private void Awake()
         {
-            CustomFloorEventInvoker.OnFloorSaved += OneNewFloorAdded;
+            CustomFloorEventInvoker.OnFloorSaved += OnNewFloorAdded;
             CustomFloorEventInvoker.OnFloorDeleted += OnFloorDeleted;
         }
 
@@ -69,7 +69,7 @@ namespace UI.ItemHolders
             }
         }
 
-        private void OneNewFloorAdded(string jsonFilePath)
+        private void OnNewFloorAdded(string jsonFilePath)
         {
             SpawnCustomFloor(jsonFilePath);
             UpdateViewSize();
@@ -123,7 +123,7 @@ namespace UI.ItemHolders
 
         private void OnDestroy()
         {
-            CustomFloorEventInvoker.OnFloorSaved -= OneNewFloorAdded;
+            CustomFloorEventInvoker.OnFloorSaved -= OnNewFloorAdded;
             CustomFloorEventInvoker.OnFloorDeleted -= OnFloorDeleted;
         }
     }

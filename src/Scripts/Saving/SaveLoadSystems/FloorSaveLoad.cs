@@ -55,7 +55,7 @@ namespace Saving.SaveLoadSystems
                 foreach (ColorSavable color in save.colorsNew[i])
                     column.Add(new Color(color.r, color.g, color.b));
 
-                floor.PainFloor(save.materialIDsNew[i], column);
+                floor.PaintFloor(save.materialIDsNew[i], column);
             }
         }
         
@@ -86,7 +86,7 @@ namespace Saving.SaveLoadSystems
                     colors[i] = newColor;
                 }
                 
-                floor.PainFloor(ids, colors);
+                floor.PaintFloor(ids, colors);
             }
         }
 

@@ -59,7 +59,7 @@ namespace Saving.SaveLoadSystems
                 foreach (ColorSavable colorSavable in save.colorsNew[i])
                     colors.Add(new Color(colorSavable.r, colorSavable.g, colorSavable.b));
 
-                wall.PainWall(save.materialIDsNew[i], colors, false);
+                wall.PaintWall(save.materialIDsNew[i], colors, false);
             }
 
             if (save.columnPositions.Count == 0)
@@ -91,7 +91,7 @@ namespace Saving.SaveLoadSystems
                 foreach (ColorSavable colorSavable in save.columnColorsNew[i])
                     colors.Add(new Color(colorSavable.r, colorSavable.g, colorSavable.b));
 
-                wall.PainWall(save.columnMaterialIDsNew[i], colors, false);
+                wall.PaintWall(save.columnMaterialIDsNew[i], colors, false);
             }
         }
         
@@ -125,7 +125,7 @@ namespace Saving.SaveLoadSystems
                     }
                 }
 
-                wall.PainWall(ids, colors, false);
+                wall.PaintWall(ids, colors, false);
             }
 
             if (save.columnPositions.Count == 0)
@@ -159,7 +159,7 @@ namespace Saving.SaveLoadSystems
                     }
                 }
 
-                wall.PainWall(ids, colors, false);
+                wall.PaintWall(ids, colors, false);
             }
         }
 

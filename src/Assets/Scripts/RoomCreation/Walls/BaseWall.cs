@@ -67,7 +67,7 @@ namespace RoomCreation.Walls
         /// </summary>
         /// <param name="materialIDs">ID of the new texture and color.</param>
         /// <param name="colors">Color of the new texture.</param>
-        public virtual void PainWall(List<string> materialIDs, List<Color> colors, bool invokeEvent)
+        public virtual void PaintWall(List<string> materialIDs, List<Color> colors, bool invokeEvent)
         {
 
         }

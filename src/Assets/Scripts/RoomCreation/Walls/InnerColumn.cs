@@ -45,7 +45,7 @@ namespace RoomCreation.Walls
             rend.materials = BufferWallMaterials;
         }
 
-        public override void PainWall(List<string> materialIDs, List<Color> colors, bool invokeEvent)
+        public override void PaintWall(List<string> materialIDs, List<Color> colors, bool invokeEvent)
         {
             if (materialIDs.Count != currentMaterials.Count) return;
 
@@ -81,10 +81,10 @@ namespace RoomCreation.Walls
 
             StopAllCoroutines();
             StartCoroutine(DelayedCapToggle(isActive));
-            StartCoroutine(DelayedTest());
+            StartCoroutine(DelayedTilingLerp());
         }
 
-        private IEnumerator DelayedTest()
+        private IEnumerator DelayedTilingLerp()
         {
             yield return null;
             StartCoroutine(IsActive ? LerpMaterialTiling(_baseTiling.y) : LerpMaterialTiling(_baseTiling.y / 10f));

@@ -68,7 +68,7 @@ namespace RoomCreation.Walls
             rend.materials = BufferWallMaterials;
         }
 
-        public override void PainWall(List<string> materialIDs, List<Color> colors, bool invokeEvent)
+        public override void PaintWall(List<string> materialIDs, List<Color> colors, bool invokeEvent)
         {
             if (materialIDs.Count != currentMaterials.Count) return;
 
@@ -119,10 +119,10 @@ namespace RoomCreation.Walls
 
             StopAllCoroutines();
             StartCoroutine(DelayedCapToggle(isActive));
-            StartCoroutine(DelayedTest());
+            StartCoroutine(DelayedTilingLerp());
         }
 
-        private IEnumerator DelayedTest()
+        private IEnumerator DelayedTilingLerp()
         {
             yield return null;
             StartCoroutine(IsActive ? LerpMaterialTiling(_baseTiling1.y, _baseTiling1, 1) : LerpMaterialTiling(_baseTiling1.y / INACTIVE_SCALE_Y, _baseTiling1, 1));

@@ -31,7 +31,7 @@ namespace RoomCreation.Walls
             rend.materials = BufferWallMaterials;
         }
 
-        public override void PainWall(List<string> materialIDs, List<Color> colors, bool invokeEvent)
+        public override void PaintWall(List<string> materialIDs, List<Color> colors, bool invokeEvent)
         {
             if (materialIDs.Count != currentMaterials.Count) return;
 
