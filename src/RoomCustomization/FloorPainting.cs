@@ -51,7 +51,7 @@ namespace RoomCustomization
                 return;
             }
             TryChangeFloorMaterial();
-            TryPaintWall();
+            TryPaintFloor();
             TryTurnOffPainting();
         }
 
@@ -110,7 +110,7 @@ namespace RoomCustomization
             _currentMaterialID = materialID;
         }
 
-        private void TryPaintWall()
+        private void TryPaintFloor()
         {
             if (!PaintingFloorsActive)
             {
@@ -139,7 +139,7 @@ namespace RoomCustomization
                 }
                 else
                 {
-                    PaintWall();
+                    PaintFloorTile();
                 }
 
                 SavePaintings(GameState.BluePrint);
@@ -162,12 +162,12 @@ namespace RoomCustomization
             OnFloorCustomizationOffed?.Invoke();
         }
 
-        private void PaintWall()
+        private void PaintFloorTile()
         {
             AudioManager.instance.PlaySound(AudioClipType.PaintingWalls);
-            List<GameObject> floorTile = new List<GameObject>();
-            floorTile.Add(_selectedFloor.gameObject);
-            CommandInvoker.ExecuteCommand(new FloorPaintingCommand(floorTile, _currentMaterialID), true);
+            List<GameObject> floorTiles = new List<GameObject>();
+            floorTiles.Add(_selectedFloor.gameObject);
+            CommandInvoker.ExecuteCommand(new FloorPaintingCommand(floorTiles, _currentMaterialID), true);
             ResetTool();
         }
         

@@ -106,10 +106,10 @@ namespace RoomCustomization
                 else
                 {
                     _selectedWallHasMultipleSurfaces = true;
-                    if (surfaceHit && _selectedSurface.TryGetComponent(out WallColorSurface temp))
+                    if (surfaceHit && _selectedSurface.TryGetComponent(out WallColorSurface surface))
                     {
-                        _currentWallSurface = temp;
-                        wallMaterialsIDs[temp.GetSurfaceMaterialIndex] = _currentMaterialID;
+                        _currentWallSurface = surface;
+                        wallMaterialsIDs[surface.GetSurfaceMaterialIndex] = _currentMaterialID;
                     }
                     
                     _selectedWall.HoverWall(wallMaterialsIDs);

@@ -19,7 +19,7 @@ namespace ColorSelection
         [SerializeField] private LayerMask floor;
         [SerializeField] private LayerMask blockLayer;
 
-        private readonly List<BaseFloor> _allWalls = new List<BaseFloor>();
+        private readonly List<BaseFloor> _allFloorTiles = new List<BaseFloor>();
         
         private Renderer _selectedFloor;
 
@@ -46,11 +46,11 @@ namespace ColorSelection
         
         private void FillFloorsList(Vector2 min, Vector2 max, bool sameSize)
         {
-            _allWalls.Clear();
+            _allFloorTiles.Clear();
 
             foreach (var tile in RoomCreationManager.instance.FloorTiles)
             {
-                _allWalls.Add(tile.GetComponent<BaseFloor>());
+                _allFloorTiles.Add(tile.GetComponent<BaseFloor>());
             }
 
             if (!sameSize)
@@ -103,7 +103,7 @@ namespace ColorSelection
         {
             if (!selectAllFloorTiles) return;
             
-            foreach (var tile in _allWalls)
+            foreach (var tile in _allFloorTiles)
             {
                 var materials = tile.rend.materials;
                 for (int i = 1; i < materials.Length; i++)
@@ -153,7 +153,7 @@ namespace ColorSelection
             }
             
             _colorChangeCommand.NewColors.Clear();
-            _colorChangeCommand.NewColors.AddRange(GetWallsColors());
+            _colorChangeCommand.NewColors.AddRange(GetFloorTilesColors());
             
             CommandInvoker.ExecuteCommand(_colorChangeCommand, true);
         }
@@ -165,27 +165,27 @@ namespace ColorSelection
             _colorChangeCommand.SelectAll = selectAllFloorTiles;
             
             _colorChangeCommand.OldColors.Clear();
-            _colorChangeCommand.OldColors.AddRange(GetWallsColors());
+            _colorChangeCommand.OldColors.AddRange(GetFloorTilesColors());
         }
 
-        private Dictionary<BaseFloor, List<Color>> GetWallsColors()
+        private Dictionary<BaseFloor, List<Color>> GetFloorTilesColors()
         {
-            Dictionary<BaseFloor, List<Color>> wallsColors = new Dictionary<BaseFloor, List<Color>>();
+            Dictionary<BaseFloor, List<Color>> tilesColors = new Dictionary<BaseFloor, List<Color>>();
 
             if (_colorChangeCommand.SelectAll)
             {
-                foreach (var wall in _allWalls)
+                foreach (var tile in _allFloorTiles)
                 {
-                    wallsColors.Add(wall, wall.GetComponent<BaseFloor>().GetFloorMaterialColors());
+                    tilesColors.Add(tile, tile.GetComponent<BaseFloor>().GetFloorMaterialColors());
                 }
             }
             else
             {
-                var regularMesh = _selectedFloor.GetComponent<BaseFloor>();
-                wallsColors.Add(regularMesh, regularMesh.GetFloorMaterialColors());
+                var floorTile = _selectedFloor.GetComponent<BaseFloor>();
+                tilesColors.Add(floorTile, floorTile.GetFloorMaterialColors());
             }
 
-            return wallsColors;
+            return tilesColors;
         }
     }
 }

@@ -13,9 +13,9 @@ namespace CustomImagesUpload
             OnFloorSaved?.Invoke(jsonPath);
         }
         
-        public static void FloorDeleted(GameObject wallpaper)
+        public static void FloorDeleted(GameObject floor)
         {
-            OnFloorDeleted?.Invoke(wallpaper); 
+            OnFloorDeleted?.Invoke(floor); 
         }
     }
 }

@@ -104,7 +104,7 @@ namespace RoomCreation
         }
 
         public void CreateRoom(List<BluePrint.Line> allLines, 
-            Dictionary<Vector2, List<BluePrint.Line>> outerlineGroups, 
+            Dictionary<Vector2, List<BluePrint.Line>> outerLineGroups, 
             Dictionary<Vector2, List<Vector2>> outerCornerGroups,
             List<Vector2> innerColumns)
         {
@@ -113,7 +113,7 @@ namespace RoomCreation
             (roomMinPoint, roomMaxPoint) = roomEdgesCalculation.FindEdges(allLines);
             roomEdgesCalculation.SetDefaultPivot(roomMinPoint, roomMaxPoint);
             PlaceWalls(allLines);
-            GroupWalls(outerlineGroups);
+            GroupWalls(outerLineGroups);
             PlaceFloorAndCeiling();
             columnsPlacing.PlaceOuterColumns(outerCornerGroups, _columnsGroups, _spawnedColumns, _outerColumns);
             columnsPlacing.PlaceInnerColumns(innerColumns, _spawnedColumns, _innerColumns);
@@ -176,14 +176,14 @@ namespace RoomCreation
 
         public BaseWall GetClosestWall(Vector3 pos)
         {
-            foreach (KeyValuePair<Vector3, GameObject> wallPos in _spawnedWalls)
+            foreach (KeyValuePair<Vector3, GameObject> wallEntry in _spawnedWalls)
             {
-                Vector3 wallPosition = wallPos.Key;
+                Vector3 wallPosition = wallEntry.Key;
                 if (Mathf.Approximately(wallPosition.x, pos.x) &&
                     Mathf.Approximately(wallPosition.y, pos.y) &&
                     Mathf.Approximately(wallPosition.z, pos.z))
                 {
-                    return wallPos.Value.GetComponent<BaseWall>();
+                    return wallEntry.Value.GetComponent<BaseWall>();
                 }
             }
 

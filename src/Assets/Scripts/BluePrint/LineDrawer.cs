@@ -185,15 +185,15 @@ namespace BluePrint
                 CheckSquare(_queuedSquares.Dequeue());
             }
 
-            foreach (var key in _allSpawnedLines)
+            foreach (var entry in _allSpawnedLines)
             {
-                Line currentLine = key.Value;
-                if (_outerLines.ContainsKey(key.Key))
+                Line currentLine = entry.Value;
+                if (_outerLines.ContainsKey(entry.Key))
                 {
                     currentLine.wallType = WallType.Outer;
                     continue;
                 }
-                _innerLines.Add(key.Key, currentLine);
+                _innerLines.Add(entry.Key, currentLine);
                 currentLine.wallType = WallType.Inner;
             }
         }

@@ -10,15 +10,15 @@ namespace RoomCreation.Floor
         
         public List<string> currentMaterials = new List<string>();
         
-        protected Material[] CurrentWallMaterials = new Material[0];
-        protected Material[] BufferWallMaterials = new Material[0];
+        protected Material[] CurrentFloorMaterials = new Material[0];
+        protected Material[] BufferFloorMaterials = new Material[0];
         
         protected virtual void Awake()
         {
             rend = GetComponent<Renderer>();
             
-            CurrentWallMaterials = rend.sharedMaterials;
-            BufferWallMaterials = CurrentWallMaterials;
+            CurrentFloorMaterials = rend.sharedMaterials;
+            BufferFloorMaterials = CurrentFloorMaterials;
         }
         
         public virtual void HoverFloor(List<string> materialIDs){}

@@ -20,16 +20,16 @@ namespace RoomCreation.Floor
                 return;
             }
             
-            BufferWallMaterials = rend.materials;
+            BufferFloorMaterials = rend.materials;
 
-            CurrentWallMaterials[1] = Storage.GetFloorMaterial(materialIDs[0]);
+            CurrentFloorMaterials[1] = Storage.GetFloorMaterial(materialIDs[0]);
 
-            rend.materials = CurrentWallMaterials;
+            rend.materials = CurrentFloorMaterials;
         }
 
         public override void RemoveFloorHover()
         {
-            rend.materials = BufferWallMaterials;
+            rend.materials = BufferFloorMaterials;
         }
         
         public override void PaintFloor(List<string> materialIDs, List<Color> colors)
@@ -43,10 +43,10 @@ namespace RoomCreation.Floor
                 
             newMaterial.color = colors[0];
                 
-            CurrentWallMaterials[1] = newMaterial;
+            CurrentFloorMaterials[1] = newMaterial;
             
-            rend.materials = CurrentWallMaterials;
-            BufferWallMaterials = rend.materials;
+            rend.materials = CurrentFloorMaterials;
+            BufferFloorMaterials = rend.materials;
             
             currentMaterials.Clear();
             currentMaterials.AddRange(materialIDs);

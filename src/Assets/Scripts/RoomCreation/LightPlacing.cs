@@ -40,8 +40,8 @@ namespace RoomCreation
 
         private void PlaceLight(Vector2 min, Vector2 max, bool sameSize)
         {
-            var parent = defaultParent.transform.position;
-            ambienceLight.transform.position = _ambience1Pos + parent;
+            var parentPosition = defaultParent.transform.position;
+            ambienceLight.transform.position = _ambience1Pos + parentPosition;
 
             float sideX = Mathf.Sqrt(Mathf.Pow(max.x - min.x, 2));
             float sideY = Mathf.Sqrt(Mathf.Pow(max.y - min.y, 2));

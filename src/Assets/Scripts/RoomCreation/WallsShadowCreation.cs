@@ -49,17 +49,17 @@ namespace RoomCreation
 
         private void CreateShadowsForGroups(
             Dictionary<Vector2, List<GameObject>> groups, 
-            GameObject shadowPrefab, 
+            GameObject prefab, 
             Dictionary<Vector2, List<GameObject>> spawnedShadows)
         {
             foreach (var group in groups)
             {
                 spawnedShadows.Add(group.Key, new List<GameObject>());
 
-                foreach (var shadows in group.Value.Select(wall => ObjectPlacer.Instance.GetObject(shadowPrefab,
+                foreach (var shadow in group.Value.Select(wall => ObjectPlacer.Instance.GetObject(prefab,
                              wall.transform.position, wall.transform.rotation.eulerAngles, defaultParent)))
                 {
-                    spawnedShadows[group.Key].Add(shadows);
+                    spawnedShadows[group.Key].Add(shadow);
                 }
             }
         }

@@ -145,9 +145,9 @@ namespace RoomCreation
 
             ChangeActiveState(baseWall.IsActive);
 
-            if (TryGetComponent(out WindowEffectsController weatherController))
+            if (TryGetComponent(out WindowEffectsController windowEffects))
             {
-                weatherController.SetHoveringWall(baseWall);
+                windowEffects.SetHoveringWall(baseWall);
             }
         }
 

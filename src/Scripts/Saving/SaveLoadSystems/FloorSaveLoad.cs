@@ -36,26 +36,26 @@ namespace Saving.SaveLoadSystems
                 if (floor == null)
                     continue;
 
-                bool isColumnNotLocked = false;
+                bool hasMissingMaterial = false;
                 
                 foreach (string floorMaterialID in save.materialIDsNew[i])
                 {
                     if (GeneralSystems.Storage.IsFloorInStorage(floorMaterialID))
                         continue;
 
-                    isColumnNotLocked = true;
+                    hasMissingMaterial = true;
                     break;
                 }
 
-                if (isColumnNotLocked)
+                if (hasMissingMaterial)
                     continue;
 
-                List<Color> column = new();
+                List<Color> colors = new();
 
                 foreach (ColorSavable color in save.colorsNew[i])
-                    column.Add(new Color(color.r, color.g, color.b));
+                    colors.Add(new Color(color.r, color.g, color.b));
 
-                floor.PaintFloor(save.materialIDsNew[i], column);
+                floor.PaintFloor(save.materialIDsNew[i], colors);
             }
         }
         

@@ -28,10 +28,10 @@ namespace Saving.SaveLoadSystems
                 return;
             }
             
-            LoadWallNew(save);
+            LoadWallsNew(save);
         }
         
-        private void LoadWallNew(WallsSave save)
+        private void LoadWallsNew(WallsSave save)
         {
             for (int i = 0; i < save.wallPositions.Count; i++)
             {
@@ -40,18 +40,18 @@ namespace Saving.SaveLoadSystems
                 if (wall == null)
                     continue;
 
-                bool isWallNotLocked = false;
+                bool hasMissingMaterial = false;
                 
                 foreach (string wallMaterialID in save.materialIDsNew[i])
                 {
                     if (Storage.IsWallpaperInStorage(wallMaterialID))
                         continue;
 
-                    isWallNotLocked = true;
+                    hasMissingMaterial = true;
                     break;
                 }
 
-                if (isWallNotLocked)
+                if (hasMissingMaterial)
                     continue;
 
                 List<Color> colors = new();
@@ -72,18 +72,18 @@ namespace Saving.SaveLoadSystems
                 if (wall == null)
                     continue;
 
-                bool isWallNotLocked = false;
+                bool hasMissingMaterial = false;
                 
                 foreach (string wallMaterialID in save.columnMaterialIDsNew[i])
                 {
                     if (Storage.IsWallpaperInStorage(wallMaterialID))
                         continue;
 
-                    isWallNotLocked = true;
+                    hasMissingMaterial = true;
                     break;
                 }
 
-                if (isWallNotLocked)
+                if (hasMissingMaterial)
                     continue;
 
                 List<Color> colors = new();

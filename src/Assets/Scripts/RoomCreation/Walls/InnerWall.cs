@@ -148,7 +148,7 @@ namespace RoomCreation.Walls
             }
         }
 
-        private IEnumerator LerpMaterialTiling(float toTiling, Vector2 _baseTiling, int materialIndex)
+        private IEnumerator LerpMaterialTiling(float toTiling, Vector2 baseTiling, int materialIndex)
         {
             float timeElapsed = 0f;
 
@@ -157,7 +157,7 @@ namespace RoomCreation.Walls
             while (timeElapsed < TILING_LERP_DURATION)
             {
                 float tilingY = Mathf.Lerp(fromTiling, toTiling, timeElapsed / TILING_LERP_DURATION);
-                Vector2 newTiling = new Vector2(_baseTiling.x, tilingY);
+                Vector2 newTiling = new Vector2(baseTiling.x, tilingY);
 
                 rend.materials[materialIndex].SetVector(Tiling, newTiling);
 
@@ -165,7 +165,7 @@ namespace RoomCreation.Walls
                 yield return null;
             }
 
-            rend.materials[materialIndex].SetVector(Tiling, new Vector2(_baseTiling.x, toTiling));
+            rend.materials[materialIndex].SetVector(Tiling, new Vector2(baseTiling.x, toTiling));
         }
         #endregion
     }
