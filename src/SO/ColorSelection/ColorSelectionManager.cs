@@ -25,7 +25,7 @@ namespace ColorSelection
 
         private static readonly int EmissionColor = Shader.PropertyToID("_EmissionColor");
         
-        public bool ColorSelectionActive => colorPicker.gameObject.activeSelf;
+        public bool ColorSelectionActive => colorPicker.activeSelf;
 
         public static event Action OnColorSelectionClosed;
         public static event Action OnColorSelectionOpened;

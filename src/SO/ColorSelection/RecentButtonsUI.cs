@@ -29,12 +29,9 @@ namespace ColorSelection
             else
             {
                 newObject = CreateButton(color);
-            if (newObject == null) return;
+                if (newObject == null) return;
 
-                if (newObject != null)
-                {
-                    _recentButtons.Add(color, newObject);
-                }
+                _recentButtons.Add(color, newObject);
             }
             
             newObject.transform.SetSiblingIndex(0);

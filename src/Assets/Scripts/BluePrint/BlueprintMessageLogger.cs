@@ -30,7 +30,6 @@ namespace BluePrint
             text.text = localization.GetLocalizedText(message);
             HideMessage();
             ShowMessage();
-            return;
         }
 
         private void HideMessage()

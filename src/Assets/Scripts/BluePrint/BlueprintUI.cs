@@ -116,7 +116,7 @@ namespace BluePrint
                 OnBlueprintClosed?.Invoke();
             }
 
-            confirmationPanel.gameObject.SetActive(false);
+            confirmationPanel.SetActive(false);
         }
 
         private void TryLeaveBlueprint()
@@ -221,7 +221,7 @@ namespace BluePrint
             }
 
             confirmationPanel.transform.localScale = Vector3.zero;
-            confirmationPanel.gameObject.SetActive(true);
+            confirmationPanel.SetActive(true);
             confirmationPanel.transform.DOKill();
             confirmationPanel.transform.DOScale(Vector3.one, TWEEN_TIME);
         }
@@ -232,8 +232,7 @@ namespace BluePrint
             confirmationPanel.transform.DOKill();
             confirmationPanel.transform.DOScale(Vector3.zero, TWEEN_TIME).OnComplete(() =>
                                                                                      {
-                                                                                         confirmationPanel.gameObject
-                                                                                             .SetActive(false);
+                                                                                         confirmationPanel.SetActive(false);
                                                                                      });
         }
 

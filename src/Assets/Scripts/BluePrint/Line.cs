@@ -58,9 +58,8 @@ namespace BluePrint
 
         private void TryRemoveWall()
         {
-            GameObject currentLine = gameObject;
-            currentLine.transform.DOKill();
-            currentLine.transform.DOScale(DELETE_SCALE, TWEEN_TIME).OnComplete(() => Destroy(gameObject));;
+            transform.DOKill();
+            transform.DOScale(DELETE_SCALE, TWEEN_TIME).OnComplete(() => Destroy(gameObject));
             LineDrawer.instance.RemoveLine(rectTransform.anchoredPosition);
         }
 

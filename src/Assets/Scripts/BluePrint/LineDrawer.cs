@@ -308,7 +308,7 @@ namespace BluePrint
             return new Vector2();
         }
         #endregion
-        #region Groping lines by row/column
+        #region Grouping lines by row/column
 
         private void GetShapeCornerPoints()
         {
@@ -382,7 +382,7 @@ namespace BluePrint
 
         #endregion
 
-        #region Gropup outer columns
+        #region Group outer columns
 
         private void FillUsedPoints(Dictionary<Vector2, int> usedPointsCollection, List<Line> lines)
         {

@@ -37,7 +37,7 @@ namespace RoomCreation
                 {
                     if (!spawnedColumns.ContainsKey(corner))
                     {
-                        GameObject spawnedColumn = ObjectPlacer.Instance.GetObject(column, new Vector3(corner.x / 168.0f, 0, corner.y / 168.0f), Vector3.zero);
+                        GameObject spawnedColumn = ObjectPlacer.Instance.GetObject(column, new Vector3(corner.x / BluePrint.Line.LINE_LENGTH, 0, corner.y / BluePrint.Line.LINE_LENGTH), Vector3.zero);
                         
                         spawnedColumns.Add(corner, spawnedColumn);
                         outerSpawnedColumns.Add(corner, spawnedColumn);
@@ -58,7 +58,7 @@ namespace RoomCreation
             {
                 if (!spawnedColumns.ContainsKey(corner))
                 {
-                    GameObject spawnedColumn = ObjectPlacer.Instance.GetObject(innerColumn, new Vector3(corner.x / 168.0f, 0, corner.y / 168.0f), Vector3.zero);
+                    GameObject spawnedColumn = ObjectPlacer.Instance.GetObject(innerColumn, new Vector3(corner.x / BluePrint.Line.LINE_LENGTH, 0, corner.y / BluePrint.Line.LINE_LENGTH), Vector3.zero);
                         
                     spawnedColumns.Add(corner, spawnedColumn);
                     innerSpawnedColumns.Add(corner, spawnedColumn);

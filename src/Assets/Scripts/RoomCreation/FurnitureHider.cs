@@ -17,7 +17,7 @@ namespace RoomCreation
         
         private Dictionary<Vector2, List<GameObject>> _wallGroups = new Dictionary<Vector2, List<GameObject>>();
         private readonly List<GameObject> _activeHiders = new List<GameObject>();
-        private readonly HashSet<Collider> _overlapFurniture = new HashSet<Collider>() { };
+        private readonly HashSet<Collider> _overlapFurniture = new HashSet<Collider>();
 
         private const float HIDER_Y_POS = 1.5f;
 
@@ -116,8 +116,8 @@ namespace RoomCreation
             _isHidingBlocked = isOnTop;
             if (_wallGroups.Count == 0)
                 return;
-            ChangeObjectsState(Vector2.right, Vector3.up, false);
-            ChangeObjectsState(Vector2.right * -1, Vector3.up * -1, false);
+            ChangeObjectsState(Vector2.right, Vector2.up, false);
+            ChangeObjectsState(Vector2.right * -1, Vector2.up * -1, false);
         }
 
         #endregion

@@ -178,7 +178,7 @@ namespace RoomCreation
             if (meshRenderer == null || meshRenderer.enabled) return;
             
             if (windowBorder != null)
-                windowBorder.gameObject.SetActive(true);
+                windowBorder.SetActive(true);
             isHidden = false;
 
             _parentCollider.enabled = true;

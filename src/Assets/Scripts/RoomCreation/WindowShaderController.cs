@@ -55,7 +55,7 @@ namespace RoomCreation
                     if (j >= windowsObjs.Count) break;
 
                     Transform window = windowsObjs[j].transform;
-                    if (!window.transform.parent.gameObject.activeSelf || windowsObjs[j].isHidden)
+                    if (!window.parent.gameObject.activeSelf || windowsObjs[j].isHidden)
                     {
                         SetMaterialProperties(i, j, Vector3.zero, Vector3.zero, Vector3.zero, 0);
                         continue;

@@ -79,7 +79,7 @@ namespace UI.ItemHolders
         {
             if (item == null) return;
         
-            _itemsSpawned.Remove(item.gameObject);
+            _itemsSpawned.Remove(item);
             Destroy(item);
             UpdateViewSize();
         }
@@ -106,7 +106,7 @@ namespace UI.ItemHolders
         
         private void UpdateViewSize()
         {
-            float newHeight = Mathf.CeilToInt(_itemsSpawned.Count / (float)3) * 140f;
+            float newHeight = Mathf.CeilToInt(_itemsSpawned.Count / 3f) * 140f;
             wallView.GetComponent<RectTransform>().sizeDelta = new Vector2(450,newHeight);
             _uploadButton.transform.SetAsLastSibling();
         

@@ -1,5 +1,4 @@
 using System;
-using Placing;
 using Saving.SaveFiles;
 using Steamworks;
 using UI.DreamGardenPromo;
@@ -42,7 +41,6 @@ namespace Saving.SaveLoadSystems
             _generalSettings.AutoSaveOptionIndex = save.autosaveFrequencyIndex;
             _generalSettings.MeasurementOptionIndex = save.measurementsIndex;
             FindObjectOfType<DreamGardenPromoUI>().SetPromoShown(save.dreamGardenReleasePromoShown);
-            FindObjectOfType<GlobalPlacingRules>();
         }
 
         public object Save()
