@@ -169,7 +169,7 @@ namespace RoomCreation
                         windowBorder.SetActive(false);
                     isHidden = true;
 
-                    // Disable box colider so that the player could not pickup window in hidden state.
+                    // Disable box collider so that the player could not pickup window in hidden state.
                     _parentCollider.enabled = false;
                 }
                 return;

@@ -31,7 +31,7 @@ namespace RoomCreation
         /// <summary>
         /// Sets available street textures as well as the index for every window in the room.
         /// </summary>
-        /// <param name="wallsBuffer">Avaiable walls where windows were placed.</param>
+        /// <param name="wallsBuffer">Available walls where windows were placed.</param>
         public void InitWindowViews(Dictionary<Vector2, List<GameObject>> wallsBuffer)
         {
             foreach (var wallsByAngle in wallsBuffer)

@@ -60,9 +60,9 @@ namespace ColorSelection
                 _allWalls.Add(wall.GetComponent<BaseWall>());
             }
             
-            foreach (GameObject wall in RoomCreationManager.instance.Columns)
+            foreach (GameObject column in RoomCreationManager.instance.Columns)
             {
-                _allWalls.Add(wall.GetComponent<BaseWall>());
+                _allWalls.Add(column.GetComponent<BaseWall>());
             }
 
             if (!sameSize)
@@ -105,13 +105,13 @@ namespace ColorSelection
             if (!_selectAllWalls) return;
             foreach (var wall in _allWalls)
             {
-                Material[] originalRend = wall.rend.materials;
-                for (int i = 1; i < originalRend.Length; i++)
+                Material[] materials = wall.rend.materials;
+                for (int i = 1; i < materials.Length; i++)
                 {
-                    originalRend[i].color = _selectedWall.materials[_currentIndex].color;
+                    materials[i].color = _selectedWall.materials[_currentIndex].color;
                 }
 
-                wall.rend.materials = originalRend;
+                wall.rend.materials = materials;
             }
         }
 
