@@ -40,9 +40,9 @@ namespace Furniture
         private bool CanCollide(Collider other)
         {
             GameObject otherObj = other.gameObject;
-            bool belongsToSameHierarchy = (collisionLayerMask.value & (1 << otherObj.layer)) != 0;
-            bool isChildObject = !piece.childObjects.Contains(otherObj);
-            return belongsToSameHierarchy && isChildObject;
+            bool isOnCollisionLayer = (collisionLayerMask.value & (1 << otherObj.layer)) != 0;
+            bool isNotChildObject = !piece.childObjects.Contains(otherObj);
+            return isOnCollisionLayer && isNotChildObject;
         }
     }
 }

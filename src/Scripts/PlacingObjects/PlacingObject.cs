@@ -160,15 +160,15 @@ namespace Placing
                 return;
             }
 
-            var _currentObjectMaskBuffer = GlobalPlacingRules.GlobalFreePlacement
+            var placingMask = GlobalPlacingRules.GlobalFreePlacement
                 ? freePlacementMask
                 : _currentObjectMask;
-            if (_currentObjectMask.HasLayer(LayerMask.NameToLayer("Ceiling")))
+            if (_currentObjectMask.HasLayer(LayerMask.NameToLayer(CEILING_LAYER)))
             {
-                _currentObjectMaskBuffer = _currentObjectMask;
+                placingMask = _currentObjectMask;
             }
 
-            if (Physics.Raycast(mouseRay, out var hit, int.MaxValue, _currentObjectMaskBuffer))
+            if (Physics.Raycast(mouseRay, out var hit, int.MaxValue, placingMask))
             {
                 if (hit.collider == null) return;
                 if (hit.collider.gameObject == null) return;
@@ -237,7 +237,7 @@ namespace Placing
             }
             else
             {
-                yRotation = Mathf.Round((eulerRotation.y + delta - defaultParent.transform.eulerAngles.y) / 45f) *
+                yRotation = Mathf.Round((eulerRotation.y + delta - defaultParent.transform.eulerAngles.y) / SNAP_ROTATION_AMOUNT) *
                             SNAP_ROTATION_AMOUNT + defaultParent.transform.eulerAngles.y;
             }
 
@@ -419,9 +419,9 @@ namespace Placing
             if (obj.TryGetComponent(out EmissionLightWithSwitchAlwaysOn emissionAlwaysOn) && !fetchedLightUpdate)
                 piece.isLoaded = false;
 
-            if (obj.TryGetComponent(out ISwitchable components) && components.ActiveState != activeState)
+            if (obj.TryGetComponent(out ISwitchable switchable) && switchable.ActiveState != activeState)
             {
-                components.SwitchActiveState();
+                switchable.SwitchActiveState();
                 rend.materials = piece.materials;
             }
 
@@ -562,16 +562,15 @@ namespace Placing
             _objectCollisionMask = Storage.GetObjectCollideSurface(type);
             _objectRenderer = _hoveringObject.GetComponent<Renderer>();
             _meshCollider = _hoveringObject.GetComponent<MeshCollider>();
-            var placingObject = _hoveringObject;
-            _collisionChecker = !placingObject.TryGetComponent(out CollisionChecker checker)
-                ? placingObject.AddComponent<CollisionChecker>()
+            _collisionChecker = !_hoveringObject.TryGetComponent(out CollisionChecker checker)
+                ? _hoveringObject.AddComponent<CollisionChecker>()
                 : checker;
 
             _collisionChecker.piece = piece;
             _collisionChecker.collisionLayerMask = Storage.GetObjectCollideSurface(type);
 
-            if (!placingObject.TryGetComponent(out Rigidbody body))
-                body = placingObject.AddComponent<Rigidbody>();
+            if (!_hoveringObject.TryGetComponent(out Rigidbody body))
+                body = _hoveringObject.AddComponent<Rigidbody>();
 
             body.useGravity = false;
             body.isKinematic = true;
