@@ -14,7 +14,7 @@ namespace GeneralSystems.Commands
 
         public void Execute()
         {
-            _duplicatedObject.gameObject.SetActive(true);     
+            _duplicatedObject.SetActive(true);     
         }
 
         public void Undo()

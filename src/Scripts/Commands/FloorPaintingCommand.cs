@@ -11,20 +11,20 @@ namespace GeneralSystems.Commands
         private readonly Dictionary<Vector3, WallMaterial> _oldFloorMaterials = new();
         private readonly Dictionary<Vector3, WallMaterial> _newFloorMaterials = new();
 
-        public FloorPaintingCommand(List<GameObject> effectedFloorTiles, string currentMaterialID)
+        public FloorPaintingCommand(List<GameObject> affectedFloorTiles, string currentMaterialID)
         {
-            for (int i = 0; i < effectedFloorTiles.Count; i++)
+            for (int i = 0; i < affectedFloorTiles.Count; i++)
             {
-                GameObject wall = effectedFloorTiles[i];
-                BaseFloor floor = wall.GetComponent<BaseFloor>();
-                _oldFloorMaterials.Add(wall.transform.position,
+                GameObject tile = affectedFloorTiles[i];
+                BaseFloor floor = tile.GetComponent<BaseFloor>();
+                _oldFloorMaterials.Add(tile.transform.position,
                     new WallMaterial(floor.GetFloorMaterialIds(), floor.GetFloorMaterialColors()));
             }
 
-            for (int i = 0; i < effectedFloorTiles.Count; i++)
+            for (int i = 0; i < affectedFloorTiles.Count; i++)
             {
-                GameObject wall = effectedFloorTiles[i];
-                BaseFloor floor = wall.GetComponent<BaseFloor>();
+                GameObject tile = affectedFloorTiles[i];
+                BaseFloor floor = tile.GetComponent<BaseFloor>();
                 List<string> materialIDs = new List<string>();
                 materialIDs.AddRange(floor.GetFloorMaterialIds());
                 List<Color> materialColors = new List<Color>();
@@ -32,7 +32,7 @@ namespace GeneralSystems.Commands
                 Color color = Storage.GetFloorMaterial(currentMaterialID).color;
                 materialIDs[0] = currentMaterialID;
                 materialColors[0] = color;
-                _newFloorMaterials.Add(wall.transform.position, new WallMaterial(materialIDs, materialColors));
+                _newFloorMaterials.Add(tile.transform.position, new WallMaterial(materialIDs, materialColors));
             }
         }
 

@@ -11,20 +11,20 @@ namespace GeneralSystems.Commands
         private readonly Dictionary<Vector3, WallMaterial> _oldWallsMaterials = new();
         private readonly Dictionary<Vector3, WallMaterial> _newWallsMaterials = new();
 
-        public WallsPaintingCommand(List<GameObject> effectedWalls, string currentMaterialID, int surfaceIndex,
+        public WallsPaintingCommand(List<GameObject> affectedWalls, string currentMaterialID, int surfaceIndex,
             bool paintAllSides)
         {
-            for (int i = 0; i < effectedWalls.Count; i++)
+            for (int i = 0; i < affectedWalls.Count; i++)
             {
-                GameObject wall = effectedWalls[i];
+                GameObject wall = affectedWalls[i];
                 BaseWall baseWall = wall.GetComponent<BaseWall>();
                 _oldWallsMaterials.Add(wall.transform.position,
                     new WallMaterial(baseWall.GetWallMaterialIds(), baseWall.GetWallMaterialColors()));
             }
 
-            for (int i = 0; i < effectedWalls.Count; i++)
+            for (int i = 0; i < affectedWalls.Count; i++)
             {
-                GameObject wall = effectedWalls[i];
+                GameObject wall = affectedWalls[i];
                 BaseWall baseWall = wall.GetComponent<BaseWall>();
                 List<string> materialIDs = new List<string>();
                 materialIDs.AddRange(baseWall.GetWallMaterialIds());
