@@ -49,21 +49,20 @@ namespace Furniture
             ps.gameObject.SetActive(isMainWall);
             if (WeatherController.CurrentWeather == WeatherType.Custom)
             {
-                Color color = _weatherCustomization.GetGodRaysColor;
-                _psMain.startColor = new Color(color.r, color.g, color.b, color.a);
-                rainEffect.SetActive(transform.gameObject.layer != _mirrorsOnlyLayer &&
+                _psMain.startColor = _weatherCustomization.GetGodRaysColor;
+                rainEffect.SetActive(gameObject.layer != _mirrorsOnlyLayer &&
                                      _weatherCustomization.IsRainy &&
                                      isMainWall);
-                snowEffect.SetActive(transform.gameObject.layer != _mirrorsOnlyLayer &&
+                snowEffect.SetActive(gameObject.layer != _mirrorsOnlyLayer &&
                                      _weatherCustomization.IsSnowy &&
                                      isMainWall);
             }
             else
             {
-                rainEffect.SetActive(transform.gameObject.layer != _mirrorsOnlyLayer &&
+                rainEffect.SetActive(gameObject.layer != _mirrorsOnlyLayer &&
                                      WeatherController.CurrentWeather == WeatherType.Rain &&
                                      isMainWall);
-                snowEffect.SetActive(transform.gameObject.layer != _mirrorsOnlyLayer &&
+                snowEffect.SetActive(gameObject.layer != _mirrorsOnlyLayer &&
                                      WeatherController.CurrentWeather == WeatherType.Snow &&
                                      isMainWall);
             }

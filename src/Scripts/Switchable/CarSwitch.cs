@@ -11,7 +11,7 @@ namespace GeneralSystems.Switchable
         [SerializeField] private List<int> lightIndexes = new List<int>();
         [SerializeField] private List<GameObject> lightObjects = new List<GameObject>();
 
-        private const float ENGINE_FADE_SPEED = 0.5f;
+        private const float ENGINE_FADE_DURATION = 0.5f;
         private const float DELAY_BEFORE_ENGINE_WORK = 0.5f;
 
         [Header("SFX")]
@@ -103,10 +103,10 @@ namespace GeneralSystems.Switchable
             float startVolume = _targetVolume;
             float elapsedTime = 0;
 
-            while (elapsedTime < ENGINE_FADE_SPEED)
+            while (elapsedTime < ENGINE_FADE_DURATION)
             {
                 elapsedTime += Time.deltaTime;
-                _targetVolume = Mathf.Lerp(startVolume, targetVolume, elapsedTime / ENGINE_FADE_SPEED);
+                _targetVolume = Mathf.Lerp(startVolume, targetVolume, elapsedTime / ENGINE_FADE_DURATION);
                 
                 yield return null;
             }
@@ -123,7 +123,7 @@ namespace GeneralSystems.Switchable
 
             foreach (GameObject go in lightObjects)
             {
-                go.gameObject.SetActive(true);
+                go.SetActive(true);
             }
         }
 
@@ -136,23 +136,23 @@ namespace GeneralSystems.Switchable
             
             foreach (GameObject go in lightObjects)
             {
-                go.gameObject.SetActive(false);
+                go.SetActive(false);
             }
         }
         
         private void EnableVfx()
         {
-            foreach (VisualEffect vfx in vfx)
+            foreach (VisualEffect effect in vfx)
             {
-                vfx.Play();
+                effect.Play();
             }
         }
         
         private void DisableVfx()
         {
-            foreach (VisualEffect vfx in vfx)
+            foreach (VisualEffect effect in vfx)
             {
-                vfx.Stop();
+                effect.Stop();
             }
         }
     }

@@ -120,10 +120,9 @@ namespace GeneralSystems.Switchable
 
             foreach (Light light in lightSources)
             {
-                Component lightSource = light;
-                Vector3 euler = lightSource.transform.localEulerAngles;
+                Vector3 euler = light.transform.localEulerAngles;
                 Vector3 mirrored = new Vector3(euler.x, -euler.y, euler.z);
-                lightSource.transform.localRotation = Quaternion.Euler(mirrored);
+                light.transform.localRotation = Quaternion.Euler(mirrored);
             }
         }
 

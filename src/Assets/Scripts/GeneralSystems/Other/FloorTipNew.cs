@@ -8,7 +8,7 @@ namespace Other
 
         private void Awake() => FloorTabOpenEventsInvoker.OnFloorTabStateChanged += SetTipState;
 
-        private void SetTipState(bool isActive) => floorTipNew.gameObject.SetActive(isActive);
+        private void SetTipState(bool isActive) => floorTipNew.SetActive(isActive);
         private void OnDestroy() => FloorTabOpenEventsInvoker.OnFloorTabStateChanged -= SetTipState;
     }
 }

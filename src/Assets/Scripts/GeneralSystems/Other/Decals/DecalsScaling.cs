@@ -14,7 +14,7 @@ namespace Other.Decals
         
         private void Awake()
         {
-            _parent = transform.parent;;
+            _parent = transform.parent;
 
             _baseWidth = decalProjector.size.x;
             _baseHeight = decalProjector.size.y;
