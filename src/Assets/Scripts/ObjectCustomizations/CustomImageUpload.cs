@@ -18,7 +18,7 @@ namespace ObjectsCustomization
         [SerializeField] private int index;
         [SerializeField] private bool useMaterialSwitch = true;
 
-        public string GetCurrentImagePath { get; private set; }
+        public string CurrentImagePath { get; private set; }
 
         private Renderer _renderer; 
         private static readonly int MainTex = Shader.PropertyToID("_BaseMap");
@@ -55,7 +55,7 @@ namespace ObjectsCustomization
                 if (!File.Exists(imagePath))
                     return;
 
-                GetCurrentImagePath = imagePath;
+                CurrentImagePath = imagePath;
 
                 byte[] imageData = File.ReadAllBytes(imagePath);
 
@@ -79,9 +79,9 @@ namespace ObjectsCustomization
                     }
                     else
                     {
-                        Material[] sharedMaterials = _renderer.materials;
-                        sharedMaterials[index] = newMaterial;
-                        _renderer.materials = sharedMaterials;
+                        Material[] rendererMaterials = _renderer.materials;
+                        rendererMaterials[index] = newMaterial;
+                        _renderer.materials = rendererMaterials;
 
                         _renderer.gameObject.GetComponent<FurniturePiece>().materials[index] = newMaterial;
                     }

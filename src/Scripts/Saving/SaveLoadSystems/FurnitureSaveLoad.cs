@@ -194,7 +194,7 @@ namespace Saving.SaveLoadSystems
                 furnitureSave.colors.Add(colors);
                 
                 furnitureSave.animIndexes.Add(furniture.TryGetComponent(out PetsAnimationController petsAnimationController) ? petsAnimationController.CurrentAnimIndex : 0);
-                furnitureSave.customImagePaths.Add(furniture.TryGetComponent(out ObjectsCustomization.CustomImageUpload customImageUpload) ? customImageUpload.GetCurrentImagePath : "");
+                furnitureSave.customImagePaths.Add(furniture.TryGetComponent(out ObjectsCustomization.CustomImageUpload customImageUpload) ? customImageUpload.CurrentImagePath : "");
                 furnitureSave.collisionStates.Add(piece.collisionActive);
                 furnitureSave.fetchedLightUpdate = true;
                 furnitureSave.mirrorStates.Add(piece.isMirrored);
