@@ -101,8 +101,7 @@ namespace Steam.Workshop
 
             meshRend.materials = newMaterials;
 
-            const uint value = uint.MaxValue & 7;
-            meshRend.renderingLayerMask = value;
+            meshRend.renderingLayerMask = 7;
 
             var newMeshCollider = newObj.AddComponent<MeshCollider>();
             newMeshCollider.cookingOptions = MeshColliderCookingOptions.None;

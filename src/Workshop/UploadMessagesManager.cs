@@ -23,9 +23,9 @@ namespace Steam.Workshop
             ShowMessage(errorCanvasGroup);
         }
 
-        public void ShowNotificationMessage(WorkshopMessagesFields errorMessage)
+        public void ShowNotificationMessage(WorkshopMessagesFields message)
         {
-            OnNewNotificationMessageSet?.Invoke(errorMessage);
+            OnNewNotificationMessageSet?.Invoke(message);
             notificationCanvasGroup.DOKill();
             ShowMessage(notificationCanvasGroup);
         }

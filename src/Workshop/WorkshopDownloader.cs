@@ -38,11 +38,9 @@ namespace Steam.Workshop
 
         private void SetDirectoryExistence(string item, string[] tags)
         {
-            string itemDirectory = "";
             if (tags.Contains("furniture"))
             {
-                itemDirectory = FURNITURE_DIRECTORY_PATH;
-                _existingFurnitureDirectories[Application.dataPath + itemDirectory + item] = true;
+                _existingFurnitureDirectories[Application.dataPath + FURNITURE_DIRECTORY_PATH + item] = true;
             }
         }
 

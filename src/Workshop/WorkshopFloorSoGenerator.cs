@@ -22,7 +22,7 @@ namespace Steam.Workshop
             byte[] binaryData = File.ReadAllBytes("WorkshopFloors/" + materialName + ".bin");
 
             //Get texture scale
-            var textureScale = (Vector3)MaterialConverter.instance.BytesToVector2(binaryData);
+            var textureScale = MaterialConverter.instance.BytesToVector2(binaryData);
             MaterialConverter.instance.BytesToInt(binaryData, 8);
 
             //Get image

@@ -20,8 +20,8 @@ namespace Steam.Workshop
         public void AddMaterial(FloorMaterialsData data)
         {
             _items.Add(data);
-            var count = Mathf.CeilToInt(_items.Count / 3f) * 140f;
-            floorView.GetComponent<RectTransform>().sizeDelta = new Vector2(450, count);
+            var viewHeight = Mathf.CeilToInt(_items.Count / 3f) * 140f;
+            floorView.GetComponent<RectTransform>().sizeDelta = new Vector2(450, viewHeight);
             CreateItem(data);
         }
 

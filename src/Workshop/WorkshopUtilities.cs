@@ -8,11 +8,11 @@ namespace Steam.Workshop
     {
         public static Texture2D GetImageFromFolder(string path)
         {
-            var dinfo = new DirectoryInfo(path);
+            var directory = new DirectoryInfo(path);
             var files = new List<FileInfo>();
-            files.AddRange(dinfo.GetFiles("*.png"));
-            files.AddRange(dinfo.GetFiles("*.jpg"));
-            files.AddRange(dinfo.GetFiles("*.jpeg"));
+            files.AddRange(directory.GetFiles("*.png"));
+            files.AddRange(directory.GetFiles("*.jpg"));
+            files.AddRange(directory.GetFiles("*.jpeg"));
             var textureName = files[0].Name;
             var fileData = File.ReadAllBytes(path + "/" + textureName);
             var tex = new Texture2D(1, 1);
