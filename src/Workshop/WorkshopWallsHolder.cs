@@ -20,8 +20,8 @@ namespace Steam.Workshop
         public void AddMaterial(WallMaterialsData data)
         {
             _items.Add(data);
-            var viewHeight = Mathf.CeilToInt(_items.Count / 3f) * 140f;
-            wallView.GetComponent<RectTransform>().sizeDelta = new Vector2(450, viewHeight);
+            var viewHeight = Mathf.CeilToInt(_items.Count / ItemsSelection.ITEMS_IN_ROW) * ItemsSelection.ITEM_OFFSET;
+            wallView.GetComponent<RectTransform>().sizeDelta = new Vector2(ItemsSelection.VIEW_WIDTH, viewHeight);
             CreateItem(data);
         }
 
@@ -29,7 +29,7 @@ namespace Steam.Workshop
         {
             var item = ObjectPlacer.Instance.GetObject(menuItemWall, Vector3.zero, Vector3.zero, wallView.transform);
             item.GetComponent<MenuItemWall>().Initialize(data.materialID);
-            item.GetComponent<RectTransform>().anchoredPosition = new Vector2(-140f + 140f * _itemsInRow, -_rowCount * 140f);
+            item.GetComponent<RectTransform>().anchoredPosition = new Vector2(-ItemsSelection.ITEM_OFFSET + ItemsSelection.ITEM_OFFSET * _itemsInRow, -_rowCount * ItemsSelection.ITEM_OFFSET);
             _itemsInRow++;
 
             if (_itemsInRow != 3) return;
