@@ -106,8 +106,8 @@ namespace UI.ItemHolders
 
         private void UpdateViewSize()
         {
-            float newHeight = Mathf.CeilToInt(_itemsSpawned.Count / 3f) * 140f;
-            floorView.GetComponent<RectTransform>().sizeDelta = new Vector2(450,newHeight);
+            float newHeight = Mathf.CeilToInt(_itemsSpawned.Count / ItemsSelection.ITEMS_IN_ROW) * ItemsSelection.ITEM_OFFSET;
+            floorView.GetComponent<RectTransform>().sizeDelta = new Vector2(ItemsSelection.VIEW_WIDTH, newHeight);
             _uploadButton.transform.SetAsLastSibling();
         
             StartCoroutine(UpdateLayoutCoroutine());
