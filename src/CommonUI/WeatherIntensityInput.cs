@@ -25,11 +25,7 @@ namespace Weather
             get => _intensityValue;
             set
             {
-                if (value < minValue || value > maxValue)
-                {
-                    value = Mathf.Clamp(value, minValue, maxValue);
-                }
-
+                value = Mathf.Clamp(value, minValue, maxValue);
                 _intensityValue = value;
                 slider.SetValueWithoutNotify(value);
                 inputField.text = _intensityValue.ToString("f");
